@@ -1,0 +1,49 @@
+using UnityEngine;
+
+public class RightClickMenu : MonoBehaviour
+{
+	/// <summary>
+	/// Static, so only the first instance to run records its position; later ones keep their zero
+	/// defaults.
+	/// </summary>
+	public static bool posSet = false;
+
+	Vector3 originalPos = Vector3.zero;
+	Vector3 selectedPos = Vector3.zero;
+	Vector3 selectedOffset = new Vector3(1, 0.0f, 0.0f);
+
+	// Use this for initialization
+	void Start ()
+	{
+		
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+		if(NestObjectType.ableToSelectMenu)
+		{
+			if(!posSet)
+			{
+				selectedPos = gameObject.transform.position + selectedOffset;
+				originalPos = gameObject.transform.position;
+				posSet = true;
+			}
+			
+			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+			RaycastHit hit;
+			// A ray that hits nothing leaves the object where it is.
+			if(Physics.Raycast(ray, out hit, Mathf.Infinity))
+			{
+				if(hit.collider.gameObject == gameObject)
+				{
+					gameObject.transform.position = selectedPos;
+				}
+				else
+				{
+					gameObject.transform.position = originalPos;
+				}
+			}
+		}
+	}
+}
