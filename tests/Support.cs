@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Xunit;
+
+// The library and the engine stand-in keep static state (SolraLio, Time, the scene), so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// A loopback HTTP listener that records the requests it gets and answers each with a fixed reply.
+sealed class FormCapture : IDisposable
+{
+	readonly HttpListener listener = new HttpListener();
+	public readonly List<KeyValuePair<string, string>> Requests = new List<KeyValuePair<string, string>>();
+	public string Reply = "{\"success\":true,\"errorCode\":\"0\"}";
+	public readonly string BasePath;
+
+	public FormCapture()
+	{
+		BasePath = "http://127.0.0.1:" + Support.FreePort() + "/";
+		listener.Prefixes.Add(BasePath);
+		listener.Start();
+		new Thread(Serve) { IsBackground = true }.Start();
+	}
+
+	void Serve()
+	{
+		try
+		{
+			while (true)
+			{
+				HttpListenerContext c = listener.GetContext();
+				string body = new StreamReader(c.Request.InputStream).ReadToEnd();
+				lock (Requests) Requests.Add(new KeyValuePair<string, string>(c.Request.Url.AbsolutePath, body));
+				byte[] reply = Encoding.UTF8.GetBytes(Reply);
+				c.Response.OutputStream.Write(reply, 0, reply.Length);
+				c.Response.Close();
+			}
+		}
+		catch (Exception) { }
+	}
+
+	public void Dispose() { listener.Stop(); }
+}
+
+static class Support
+{
+	public static int FreePort()
+	{
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint) l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
+	}
+
+	/// Points the engine stand-in's data path at a fresh folder whose basePath.txt names the backend, and its
+	/// PlayerPrefs at a fresh file.
+	public static string UseBasePath(string basePath)
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "tests-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		File.WriteAllText(Path.Combine(dir, "basePath.txt"), basePath + "\n");
+		Environment.SetEnvironmentVariable("ENGINE_DATA_PATH", dir);
+		Environment.SetEnvironmentVariable("ENGINE_PREFS_FILE", Path.Combine(dir, "prefs.json"));
+		UnityEngine.PlayerPrefs.DeleteAll();
+		return dir;
+	}
+
+	public static Dictionary<string, string> Form(string body)
+	{
+		Dictionary<string, string> form = new Dictionary<string, string>();
+		foreach (string pair in body.Split('&'))
+		{
+			string[] kv = pair.Split(new[] { '=' }, 2);
+			form[WebUtility.UrlDecode(kv[0])] = WebUtility.UrlDecode(kv[1]);
+		}
+		return form;
+	}
+}
