@@ -8,7 +8,7 @@ public class AttributeAlter : NumberAlter
     {
         // Registers before base initialization, which hides the label until the first change
         // arrives.
-        MuseSingleton<ZionUi.InventorySystem>.Instance.RegisterUpdateHandler((int)attribute, SetAlter);
+        MuseSingleton<InventorySystem>.Instance.RegisterUpdateHandler((int)attribute, SetAlter);
         base.Initialize();
     }
 }

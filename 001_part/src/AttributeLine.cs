@@ -1,5 +1,4 @@
 using UnityEngine;
-using ZionUi;
 
 public class AttributeLine : MonoBehaviour {
     public int itemId;

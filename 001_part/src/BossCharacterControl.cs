@@ -1,4 +1,3 @@
-using Muse.Common;
 using UnityEngine;
 
 public abstract class BossCharacterControl : NuevoCharacterControl

@@ -1,4 +1,3 @@
-using MuseMultiplayerUnity;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Muse.Common;
 using UnityEngine;
 
 public class FalconCharacterControl : BossCharacterControl

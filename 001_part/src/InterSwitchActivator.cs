@@ -1,5 +1,4 @@
 using UnityEngine;
-using MuseAssets;
 
 public class InterSwitchActivator : InterSwitch {
 

@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using System.Collections.Generic;
 using LitJson;
-using GameUtil;
 
 /// <summary>
 /// UI element manager, handle UI element events.

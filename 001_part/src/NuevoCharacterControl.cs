@@ -1,5 +1,4 @@
 using UnityEngine;
-using Muse.Common;
 
 [RequireComponent(typeof(CharacterSoundManager))]
 public abstract class NuevoCharacterControl : ManagedCode 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using MuseAssets;
 
 /// <summary>
 /// Holds one touching player at a time and launches it along the local up axis, scaled per axis by

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MuseAssets;
 
 /// <summary>
 /// One pad in a SwitchMaster group. It holds the activated flag, the order it was hit in, and an

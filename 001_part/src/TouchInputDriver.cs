@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using MuseUtility;
 
 /// <summary>
 /// Answers action queries from the TouchInputButton registered for each action. An action with no
