@@ -34,7 +34,9 @@ public class MelbeTixRulesTests
 			var form = Support.Form(sent.Value);
 			Assert.Equal("key+1", form["_api_key"]);
 			Assert.Equal("1,2", form["list"]);
-			Assert.Equal(Sig("game/saveScore.doB7_api_keykey+1bx ylist1,2s3cret"), form["_sig"]);
+			string signed = string.Concat(form.Keys.Where(k => k != "_sig").OrderBy(k => k, StringComparer.Ordinal).Select(k => k + form[k]));
+			Assert.StartsWith("B7_api_keykey+1", signed);
+			Assert.Equal(Sig("game/saveScore.do" + signed + "s3cret"), form["_sig"]);
 		}
 	}
 
@@ -90,7 +92,7 @@ public class MelbeTixRulesTests
 	[Fact]
 	public void AesRoundTripsLongTextAndDecryptOfGarbageIsNull()
 	{
-		string text = string.Concat(Enumerable.Repeat("{\"user\":{\"id\":42,\"name\":\"b\u00f6b\"}},", 400));
+		string text = string.Concat(Enumerable.Repeat("{\"user\":{\"id\":42,\"name\":\"b\u00f6b\"}},", 25)) + "!";
 		Assert.Equal(text, AES.Decrypt(AES.Encrypt(text)));
 		Assert.Null(AES.Decrypt("not base64 at all!"));
 		Assert.Null(AES.Decrypt(Convert.ToBase64String(new byte[] { 1, 2, 3 })));

@@ -81,3 +81,43 @@ static class Support
 		return form;
 	}
 }
+
+/// The web backend stand-in on a free loopback port, with the library pointed at it.
+sealed class Backend : IDisposable
+{
+	public readonly WebBackend.BackendServer Server;
+
+	public Backend()
+	{
+		UnityEngine.Engine.Reset();
+		Server = WebBackend.BackendServer.Start(0, Path.Combine(AppContext.BaseDirectory, "backend-data.json"));
+		Support.UseBasePath("http://127.0.0.1:" + Server.Port + "/");
+		MelbeTix.SolraLio.NullUser();
+		MelbeTix.SolraLio.Initialize("demo-key", "demo-secret");
+	}
+
+	/// Waits for a request the library sent and reads its reply as the library does.
+	public static MelbeTix.MuseResponse Reply(UnityEngine.WWW www)
+	{
+		SpinWait.SpinUntil(() => www.isDone, 10000);
+		return MelbeTix.MuseResponse.Handle(www);
+	}
+
+	public void LogIn(string name, string password)
+	{
+		Assert.True(MelbeTix.SolraLio.LoginHandler(Reply(MelbeTix.SolraLio.Login(name, password))));
+	}
+
+	/// Runs frames of the engine stand-in until the condition holds.
+	public static void StepUntil(Func<bool> done)
+	{
+		for (int i = 0; i < 2000 && !done(); i++)
+		{
+			UnityEngine.Engine.Step(0.02f);
+			Thread.Sleep(2);
+		}
+		Assert.True(done());
+	}
+
+	public void Dispose() { Server.Dispose(); }
+}

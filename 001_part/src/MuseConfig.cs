@@ -92,7 +92,7 @@ public class MuseConfig : MelbeTix.MuseBehaviour
 			}
 		}
 		else if (init != null)
-			Debug.LogWarning(init.error);
+			Debug.LogWarning(response.ErrorMessage);
 		
 		Initialized = true;
 	}

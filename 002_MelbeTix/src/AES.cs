@@ -52,7 +52,7 @@ namespace MelbeTix
 
 					CryptoStream cs = new CryptoStream(ms, ict, CryptoStreamMode.Read);
 					byte[] decrypted = new byte[encryptedData.Length];
-					int count = cs.Read(decrypted, 0, decrypted.Length);
+					int count = cs.ReadAtLeast(decrypted, decrypted.Length, false);
 					ms.Close();
 					cs.Close();
 					string cleartext = Encoding.UTF8.GetString(decrypted, 0, count);

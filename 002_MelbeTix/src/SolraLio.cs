@@ -315,8 +315,8 @@ namespace MelbeTix
 			req.AddField("cpuCount", SystemInfo.processorCount);
 			req.AddField("cpuName", SystemInfo.processorType);
 			req.AddField("memory", SystemInfo.systemMemorySize);
-			req.AddField("gpuDeviceVersion", SystemInfo.graphicsDeviceName);
-			req.AddField("gpuName", SystemInfo.graphicsDeviceVersion);
+			req.AddField("gpuDeviceVersion", SystemInfo.graphicsDeviceVersion);
+			req.AddField("gpuName", SystemInfo.graphicsDeviceName);
 			req.AddField("gpuShaderLevel", SystemInfo.graphicsShaderLevel);
 			req.AddField("supportsImageFx", SystemInfo.supportsImageEffects.ToString());
 			req.AddField("supportsShadows", SystemInfo.supportsShadows.ToString());

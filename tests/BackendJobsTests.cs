@@ -1,0 +1,196 @@
+using System.Collections;
+using System.Linq;
+using MelbeTix;
+using UnityEngine;
+using Xunit;
+
+/// The MelbeTix library's jobs against the web backend stand-in (JOBS A1-A3, B1-B8).
+public class BackendJobsTests
+{
+	static MuseConfig StartScene()
+	{
+		MuseConfig.Initialized = false;
+		GameObject go = new GameObject("Muse");
+		MuseConfig config = go.AddComponent<MuseConfig>();
+		config.museKey = "demo-key";
+		config.museSecret = "demo-secret";
+		Backend.StepUntil(() => MuseConfig.Initialized);
+		return config;
+	}
+
+	[Fact]
+	public void StartUpLoadsTheGameAndASavedSessionLogsTheUserIn()
+	{
+		using (Backend backend = new Backend())
+		{
+			StartScene();
+			Assert.Equal("Game", SolraLio.Game.Title);
+			Assert.Equal(3, SolraLio.Achievements.Length);
+			Assert.Null(SolraLio.User);
+
+			backend.LogIn("alice", "alice-pass");
+			SolraLio.NullUser();
+			Engine.Reset();
+			StartScene();
+			Assert.Equal("alice", SolraLio.User.Name);
+			Assert.Equal("bob", ((MuseUser) SolraLio.User.Friends[0]).Name);
+			Assert.False(MuseConfig.Offline);
+		}
+	}
+
+	[Fact]
+	public void OfflineLoginUsesTheSavedReplyWhenTheBackendIsDown()
+	{
+		using (Backend backend = new Backend())
+		{
+			backend.LogIn("alice", "alice-pass");
+			backend.Server.Stop();
+			SolraLio.NullUser();
+			StartScene();
+			Assert.True(MuseConfig.Offline);
+			Assert.Equal(42L, SolraLio.User.Id);
+		}
+	}
+
+	[Fact]
+	public void LoginWithAWrongPasswordOrSignatureFails()
+	{
+		using (Backend backend = new Backend())
+		{
+			MuseResponse wrong = Backend.Reply(SolraLio.Login("alice", "nope"));
+			Assert.False(wrong.Success);
+			Assert.False(string.IsNullOrEmpty(wrong.ErrorMessage));
+			Assert.False(SolraLio.LoginHandler(wrong));
+
+			string warning = null;
+			System.Action<LogType, string> seen = (type, text) => { if (type == LogType.Warning) warning = text; };
+			Debug.LogWritten += seen;
+			MuseConfig.Initialized = false;
+			MuseConfig config = new GameObject("Muse").AddComponent<MuseConfig>();
+			config.museKey = "demo-key";
+			config.museSecret = "not-the-secret";
+			Backend.StepUntil(() => MuseConfig.Initialized);
+			Debug.LogWritten -= seen;
+			Assert.Contains("signature", warning);
+			Assert.False(Backend.Reply(SolraLio.Login("alice", "alice-pass")).Success);
+			Assert.Null(SolraLio.User);
+		}
+	}
+
+	[Fact]
+	public void SerialActivationAndReminderAreRefusedByTheLicenceStandIn()
+	{
+		using (Backend backend = new Backend())
+		{
+			Assert.False(Backend.Reply(SolraLio.ActivateSerialCode("AAAA-BBBB", "alice", "alice-pass")).Success);
+			Assert.False(Backend.Reply(SolraLio.ResendSerialNumber("alice@example.com")).Success);
+		}
+	}
+
+	[Fact]
+	public void AnUnreachableBackendGivesNoResponse()
+	{
+		using (Backend backend = new Backend())
+		{
+			backend.Server.Stop();
+			Assert.Null(Backend.Reply(SolraLio.Login("alice", "alice-pass")));
+		}
+	}
+
+	[Fact]
+	public void UserDataSavedByTheGameIsSeenAtTheNextLogin()
+	{
+		using (Backend backend = new Backend())
+		{
+			backend.LogIn("alice", "alice-pass");
+			MuseConfig.Initialized = true;
+			new GameObject("Test").AddComponent<UserDataTest>();
+			Engine.Step(0.02f);
+			System.Threading.Thread.Sleep(300);
+			backend.LogIn("alice", "alice-pass");
+			Assert.Equal(100, SolraLio.UserData.GetInt("IntTest"));
+			Assert.True(SolraLio.UserData.GetFloat("FloatTest") >= 10.75f);
+		}
+	}
+
+	[Fact]
+	public void ScoresAreSavedUpdatedRankedAndAchievementsKept()
+	{
+		using (Backend backend = new Backend())
+		{
+			backend.LogIn("bob", "bob-pass");
+			Assert.True(ScoresManager.SaveScoreHandler(Backend.Reply(ScoresManager.SaveScore(1, "story", 50))) > 0);
+			backend.LogIn("alice", "alice-pass");
+			long entry = ScoresManager.SaveScoreHandler(Backend.Reply(ScoresManager.SaveScore(1, "story", 10)));
+			Assert.Equal(2, ScoresManager.GetUserRankHandler(Backend.Reply(ScoresManager.GetUserRank(1, "story", ScoresManager.TimeSpan.ALL_TIME)))[0]);
+
+			ScoresManager.UpdateScore(entry, 90);
+			ScoresManager.SetAchievement("FirstWin");
+			System.Threading.Thread.Sleep(300);
+			MuseUser[] top = ScoresManager.GetTopUsersHandler(Backend.Reply(ScoresManager.GetTopUsers(1, "story", ScoresManager.TimeSpan.ALL_TIME, 5)));
+			Assert.Equal(new[] { "alice", "bob" }, top.Select(u => u.Name));
+			backend.LogIn("alice", "alice-pass");
+			Assert.True(SolraLio.Achievements.Single(a => a.Name == "FirstWin").Achieved);
+		}
+	}
+
+	[Fact]
+	public void ItemsAreUnpaidUnlessMarkedPaid()
+	{
+		using (Backend backend = new Backend())
+		{
+			backend.LogIn("alice", "alice-pass");
+			Assert.False(SolraLio.Game.FullVersionPurchased);
+			Assert.False(ItemsManager.IsPurchasedHandler(Backend.Reply(ItemsManager.IsPurchased(1))));
+			backend.Server.MarkPaid(42, 1);
+			Assert.True(ItemsManager.IsPurchasedHandler(Backend.Reply(ItemsManager.IsPurchased(1))));
+			ArrayList items = ItemsManager.GetGameItemsHandler(Backend.Reply(ItemsManager.GetGameItems()));
+			Assert.Equal(new[] { true, false }, items.Cast<MuseItem>().Select(i => i.Purchased));
+		}
+	}
+
+	[Fact]
+	public void FriendsAndFollowersAreKept()
+	{
+		using (Backend backend = new Backend())
+		{
+			backend.LogIn("carol", "carol-pass");
+			Assert.False(SolraLio.IsFriendHandler(Backend.Reply(SolraLio.IsFriend(43))));
+			Assert.True(SolraLio.MakeFriendHandler(Backend.Reply(SolraLio.MakeFriend(43))));
+			Assert.True(SolraLio.IsFriendHandler(Backend.Reply(SolraLio.IsFriend(43))));
+			Assert.Equal(new[] { "alice", "bob" }, SolraLio.GetFriendsHandler(Backend.Reply(SolraLio.GetFriends())).Cast<MuseUser>().Select(u => u.Name));
+			backend.LogIn("bob", "bob-pass");
+			Assert.Contains("carol", SolraLio.GetFollowersHandler(Backend.Reply(SolraLio.GetFollowers())).Cast<MuseUser>().Select(u => u.Name));
+		}
+	}
+
+	[Fact]
+	public void ChatJoinsChannelsAndRemovesUsers()
+	{
+		using (Backend backend = new Backend())
+		{
+			backend.LogIn("alice", "alice-pass");
+			Assert.True(Backend.Reply(ChatManager.JoinGameChat(7)).Success);
+			Assert.True(Backend.Reply(ChatManager.JoinChannel(42, 42)).Success);
+			Assert.True(Backend.Reply(ChatManager.RemoveUser(42, 7)).Success);
+		}
+	}
+
+	[Fact]
+	public void GameSessionsAreCountedAndLanguageKept()
+	{
+		using (Backend backend = new Backend())
+		{
+			backend.LogIn("alice", "alice-pass");
+			MuseResponse started = Backend.Reply(SolraLio.TrackGameStart("story", 2));
+			SolraLio.TrackGameStartHandler(started);
+			Assert.True(started.GetResultAsInteger() > 0);
+			SolraLio.TrackGameEnd();
+			SolraLio.SetLanguage(CommonLanguage.Japanese);
+			System.Threading.Thread.Sleep(300);
+			SolraLio.UserSetting.Language = CommonLanguage.English;
+			backend.LogIn("alice", "alice-pass");
+			Assert.Equal(CommonLanguage.Japanese, SolraLio.UserSetting.Language);
+		}
+	}
+}
