@@ -1,6 +1,7 @@
-// Stand-in for the game engine's PlayerPrefs (UnityEngine): string preferences kept in a JSON file (ENGINE_PREFS_FILE, else a temp-dir file), saved on every change.
+// Stand-in for the game engine's PlayerPrefs (UnityEngine): string, int and float preferences kept in a JSON file (ENGINE_PREFS_FILE, else a temp-dir file), saved on every change.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text.Json;
 
@@ -46,6 +47,22 @@ namespace UnityEngine
 			Prefs[key] = value;
 			Save();
 		}
+
+		public static int GetInt(string key, int defaultValue)
+		{
+			int value;
+			return int.TryParse(GetString(key, null), NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
+		}
+
+		public static void SetInt(string key, int value) { SetString(key, value.ToString(CultureInfo.InvariantCulture)); }
+
+		public static float GetFloat(string key, float defaultValue)
+		{
+			float value;
+			return float.TryParse(GetString(key, null), NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
+		}
+
+		public static void SetFloat(string key, float value) { SetString(key, value.ToString("R", CultureInfo.InvariantCulture)); }
 
 		public static void DeleteAll()
 		{
