@@ -52,9 +52,11 @@ internal class AvatarWorker {
 
     /// <summary>
     /// The 64-bit account id is inserted as the profile path; xml=1 asks for the XML form of the
-    /// profile.
+    /// profile. The community site is the setting STEAM_COMMUNITY_URL.
     /// </summary>
-    private const string URL_FORMAT = "http://steamcommunity.com/profiles/{0}/?xml=1";
+    private static string URL_FORMAT {
+        get { return (Environment.GetEnvironmentVariable("STEAM_COMMUNITY_URL") ?? "http://127.0.0.1/") + "profiles/{0}/?xml=1"; }
+    }
 
     public ulong accountIdLong;
     public string xpath;

@@ -54,5 +54,19 @@ namespace UnityEngine
 		public byte[] bytes { get { return isDone && body != null ? body : new byte[0]; } }
 		public string data { get { return Encoding.UTF8.GetString(bytes); } }
 		public string text { get { return data; } }
+
+		/// A new texture from the downloaded bytes: a PNG's size is read from its header; other data gives the engine's 8x8
+		/// placeholder (no image is decoded).
+		public Texture2D texture
+		{
+			get
+			{
+				byte[] b = bytes;
+				bool png = b.Length >= 24 && b[0] == 0x89 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G';
+				return png ? new Texture2D(BigEndian(b, 16), BigEndian(b, 20)) : new Texture2D(8, 8);
+			}
+		}
+
+		static int BigEndian(byte[] b, int at) { return b[at] << 24 | b[at + 1] << 16 | b[at + 2] << 8 | b[at + 3]; }
 	}
 }

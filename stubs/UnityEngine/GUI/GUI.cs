@@ -9,8 +9,11 @@ namespace UnityEngine
 		static readonly Stack<Vector2> groups = new Stack<Vector2>();
 		static Vector2 offset;
 
+		public delegate void WindowFunction(int id);
+
 		public static bool enabled { get; set; } = true;
 		public static GUISkin skin { get; set; }
+		public static int depth { get; set; }
 
 		internal static void BeginPass()
 		{
@@ -41,6 +44,16 @@ namespace UnityEngine
 		public static void Box(Rect position, string text) { GUIState.Record("Box", text, null, Place(position)); }
 		public static void Label(Rect position, Texture image) { GUIState.Record("Label", image != null ? image.name : "", null, Place(position)); }
 		public static string TextArea(Rect position, string text) { return GUIState.Field("TextArea", Place(position), text, -1, '\0', null); }
+
+		/// The window's contents are drawn at once, inside its rect.
+		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
+		{
+			GUIState.Record("Window", text, null, Place(clientRect));
+			PushGroup(clientRect);
+			func(id);
+			PopGroup("GUI.Window");
+			return clientRect;
+		}
 	}
 
 	public static class GUILayout

@@ -14,7 +14,7 @@ namespace UnityEngine
 				this.kind = kind; this.text = text; this.style = style; this.rect = rect; this.field = field; this.enabled = enabled;
 			}
 
-			public string kind { get; }     // "Label", "Button", "Box", "TextField", "PasswordField", "TextArea", "Area"
+			public string kind { get; }     // "Label", "Button", "Box", "TextField", "PasswordField", "TextArea", "Area", "Window"
 			public string text { get; }     // the label's or button's text, a field's value (masked for a password field)
 			public string style { get; }    // the style's name, "" when none was given
 			public Rect rect { get; }       // screen rect as drawn (GUILayout items: the area's corner, sized by Width/MinHeight)
