@@ -14,12 +14,10 @@ public class LoginTests
 {
 	const string Refused = "[Label] Serial numbers cannot be checked or activated here.";
 
-	/// A fresh start of the game process: the window's first Awake of the session, configuration not yet done, no quit
-	/// requested (Engine.Reset leaves Application's quit flag set).
+	/// A fresh start of the game process: the window's first Awake of the session, configuration not yet done.
 	static void FreshStart()
 	{
 		typeof(MuseLoginWindow).GetField("initialAwake", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
-		typeof(Application).GetField("quitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		MuseConfig.Initialized = false;
 	}
 
