@@ -190,10 +190,11 @@ public partial class MuseMultiplayerClient : MonoBehaviour
 			}
 		}
 		
-		if(SolraLio.Setting != null && SolraLio.Setting.MultiplayerServerIp != null && SolraLio.Setting.MultiplayerServerIp.Length > 0)
+		MultiplayerServer[] servers = SolraLio.SystemSetting.Servers;
+		if(servers != null && servers.Length > 0 && servers[0].Ip != null && servers[0].Ip.Length > 0)
 		{
-			serverIp = SolraLio.Setting.MultiplayerServerIp;
-			serverPort = SolraLio.Setting.MultiplayerServerPort;
+			serverIp = servers[0].Ip;
+			serverPort = servers[0].Port;
 		}
 		
 		if(InviteCodeHandler.inviteCode != null && InviteCodeHandler.inviteCode.Length > 0)
@@ -403,7 +404,7 @@ public partial class MuseMultiplayerClient : MonoBehaviour
 	void OnUserEnter( int roomId, User user ) {
 		Debug.Log(user.GetName() + " is here");
 		
-		if(currentLobby != null && currentLobby.room.GetId() == roomId && !players.ContainsKey(user.GetId()))
+		if(currentLobby != null && currentLobby.RoomId == roomId && !players.ContainsKey(user.GetId()))
 		{
 			MusePlayer p = new MusePlayer(user);
 			// Numbers are 1-based in join order; player 1 is treated as host everywhere.
@@ -416,7 +417,7 @@ public partial class MuseMultiplayerClient : MonoBehaviour
 	}
 	
 	void OnUserLeave( int roomId, int userId, string name ) {
-		if(currentLobby != null && currentLobby.room.GetId() == roomId)
+		if(currentLobby != null && currentLobby.RoomId == roomId)
 		{
 			Debug.Log(name + " has left ");
 			MusePlayer p = (MusePlayer)players[userId];
@@ -445,7 +446,7 @@ public partial class MuseMultiplayerClient : MonoBehaviour
 	}
 	
 	void OnUserRemoved(int userId, int roomId, int reason) {
-		if(currentLobby != null && currentLobby.room.GetId() == roomId)
+		if(currentLobby != null && currentLobby.RoomId == roomId)
 		{
 			MusePlayer.KickReason r = (MusePlayer.KickReason)reason;
 			MusePlayer p = (MusePlayer)players[userId];
@@ -662,7 +663,7 @@ public partial class MuseMultiplayerClient : MonoBehaviour
 		if(localPlayer != null && currentLobby != null)
 		{
 			Hashtable vars = localPlayer.Fields;
-			client.UpdateUser(vars, currentLobby.room.GetId());
+			client.UpdateUser(vars, currentLobby.RoomId);
 		}
 	}
 	
@@ -704,7 +705,7 @@ public partial class MuseMultiplayerClient : MonoBehaviour
 		}
 		else
 		{
-			currentLobby.inGame = true;	
+			currentLobby.inGame = false;	
 		}
 		client.JoinChannel(currentLobby.channel);
 	}
@@ -744,6 +745,7 @@ public partial class MuseMultiplayerClient : MonoBehaviour
 				ChatManager.JoinChat();
 
 			players.Clear ();
+			UpdatePlayerArray();
 			currentLobby = null;
 			starting = false;
 			// currentLobby is already null here, so listeners always receive null.

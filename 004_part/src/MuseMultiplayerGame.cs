@@ -139,6 +139,7 @@ public class MuseMultiplayerGame : MonoBehaviour {
 			// Read again after SwitchToGame below, which may update the client's start time.
 			gameStartTime = Client.lastGameStart;
 			Client.SwitchToGame( this );
+			lastGame = this;
 		
 			gameStartTime = Client.lastGameStart;
 	

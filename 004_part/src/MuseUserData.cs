@@ -9,6 +9,11 @@ public class MuseUserData : UserData {
 	public MuseUserData(UserKey rawUser) : base(rawUser) {
 	}
 	
+	public MuseUserData(MuseUser user) : base(new UserKey(UserKey.MUSE_UNIVERSE_KEY, (ulong)user.Id)) {
+		backingUser = user;
+		PersonaName = user.Name;
+	}
+	
 	/// <summary>
 	/// The anonymous user is keyed (0,0) and built once, so every cleared session shares the same
 	/// instance.
