@@ -61,6 +61,7 @@ namespace WebBackend
 		readonly Dictionary<int, long> gameSessions = new Dictionary<int, long>();      // open game session id -> user id
 		long lastScoreId;
 		int lastGameSessionId;
+		int lastScoringId;
 
 		public int Port { get; }
 
@@ -123,6 +124,7 @@ namespace WebBackend
 				["chat/joinGameChat.do"] = JoinGameChat,
 				["chat/joinChannel.do"] = JoinChannel,
 				["chat/removeUser.do"] = RemoveUser,
+				["game/createScoreId.do"] = (f, u) => ++lastScoringId,
 				["log/createGameSession.do"] = CreateGameSession,
 				["log/endGameSession.do"] = EndGameSession,
 				["user/setLanguage.do"] = SetLanguage,
