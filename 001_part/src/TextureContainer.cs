@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// A GUI texture and the pixel inset it started from.
+/// </summary>
+[System.Serializable]
+public class TextureContainer
+{
+	public GUITexture texture;
+	public Rect initialRect;
+}
