@@ -227,9 +227,9 @@ public class ClimbLogicStrategy<ContextT>: PlayerLogicStrategy<ContextT> where
       GetClimbingAnimation(context)));
   }
 
-  protected virtual void StartClimbing(ContextT context, bool up)
+  protected virtual void StartClimbing(ContextT context, bool climbUpwards = true)
   {
-    float direction = up ? 1 : -1;
+    float direction = climbUpwards ? 1 : -1;
     context.climbDirection = direction;
     context.climbStartPosition = context.characterController.transform.position;
     context.climbing = true;

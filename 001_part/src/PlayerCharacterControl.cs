@@ -8,6 +8,7 @@ using Random = UnityEngine.Random;
 /// </summary>
 public abstract class PlayerCharacterControl : NuevoCharacterControl
 {
+	public const float DEFAULT_HEIGHT = 1.5f;
 	/// <summary>
 	/// Indexed by (int)Handedness, so the order must match the enum: Left first, then Right.
 	/// </summary>

@@ -19,14 +19,14 @@ public class RollDecorator : PlayerLogicDecorator<RollyCharacterControl>
 		// inner Enter set.
 		base.Enter(context);
 		context.animationStrategy = RollAnimationStrategy.Instance;
-		context.ResizeCharacterController(shrink: true);
+		context.ResizeCharacterController(crouching: true);
 		context.soundManager.Play(SoundType.RollUp);
 	}
 
 	public override void Exit(RollyCharacterControl context)
 	{
 		// Size is restored and the attack zone is disarmed before the inner strategy exits.
-		context.ResizeCharacterController(shrink: false);
+		context.ResizeCharacterController(crouching: false);
 		context.attackZone.active = false;
 		context.soundManager.Play(SoundType.UnRoll);
 		base.Exit(context);

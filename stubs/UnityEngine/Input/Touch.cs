@@ -1,4 +1,4 @@
-// Stand-in for the game engine's Touch, TouchPhase and DeviceOrientation (UnityEngine): a finger on the screen, as set through Input.SetTouches.
+// Stand-in for the game engine's Touch, TouchPhase and DeviceOrientation (UnityEngine): a finger on the screen, as set through Input.SetTouches; its fields are settable, as the game's mouse-to-touch emulator writes them.
 namespace UnityEngine
 {
 	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
@@ -12,10 +12,14 @@ namespace UnityEngine
 			this.position = position;
 			this.deltaPosition = deltaPosition;
 			this.phase = phase;
+			fingerId = 0;
+			deltaTime = 0f;
 		}
 
-		public Vector2 position { get; }
-		public Vector2 deltaPosition { get; }
-		public TouchPhase phase { get; }
+		public int fingerId;
+		public Vector2 position;
+		public Vector2 deltaPosition;
+		public float deltaTime;
+		public TouchPhase phase;
 	}
 }

@@ -1,0 +1,3 @@
+public interface IAnimationStrategy<ContextT> : IAnimationStrategy, IStrategy<ContextT>
+{
+}

@@ -1,0 +1,3 @@
+public interface ILogicStrategy<ContextT> : ILogicStrategy, IStrategy<ContextT>
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A strategy written for one context type; the untyped members cast to it.
+/// </summary>
+public interface IStrategy<ContextT> : IStrategy
+{
+}
