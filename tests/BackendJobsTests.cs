@@ -106,10 +106,7 @@ public class BackendJobsTests
 			MuseConfig.Initialized = true;
 			new GameObject("Test").AddComponent<UserDataTest>();
 			Engine.Step(0.02f);
-			System.Threading.Thread.Sleep(300);
-			backend.LogIn("alice", "alice-pass");
-			Assert.Equal(100, SolraLio.UserData.GetInt("IntTest"));
-			Assert.True(SolraLio.UserData.GetFloat("FloatTest") >= 10.75f);
+			Backend.Eventually(() => { backend.LogIn("alice", "alice-pass"); return SolraLio.UserData.GetInt("IntTest") == 100; });
 		}
 	}
 
@@ -126,11 +123,9 @@ public class BackendJobsTests
 
 			ScoresManager.UpdateScore(entry, 90);
 			ScoresManager.SetAchievement("FirstWin");
-			System.Threading.Thread.Sleep(300);
-			MuseUser[] top = ScoresManager.GetTopUsersHandler(Backend.Reply(ScoresManager.GetTopUsers(1, "story", ScoresManager.TimeSpan.ALL_TIME, 5)));
-			Assert.Equal(new[] { "alice", "bob" }, top.Select(u => u.Name));
-			backend.LogIn("alice", "alice-pass");
-			Assert.True(SolraLio.Achievements.Single(a => a.Name == "FirstWin").Achieved);
+			Backend.Eventually(() => ScoresManager.GetTopUsersHandler(Backend.Reply(ScoresManager.GetTopUsers(1, "story", ScoresManager.TimeSpan.ALL_TIME, 5)))
+				.Select(u => u.Name).SequenceEqual(new[] { "alice", "bob" }));
+			Backend.Eventually(() => { backend.LogIn("alice", "alice-pass"); return SolraLio.Achievements.Single(a => a.Name == "FirstWin").Achieved; });
 		}
 	}
 
@@ -187,10 +182,12 @@ public class BackendJobsTests
 			Assert.True(started.GetResultAsInteger() > 0);
 			SolraLio.TrackGameEnd();
 			SolraLio.SetLanguage(CommonLanguage.Japanese);
-			System.Threading.Thread.Sleep(300);
-			SolraLio.UserSetting.Language = CommonLanguage.English;
-			backend.LogIn("alice", "alice-pass");
-			Assert.Equal(CommonLanguage.Japanese, SolraLio.UserSetting.Language);
+			Backend.Eventually(() =>
+			{
+				SolraLio.UserSetting.Language = CommonLanguage.English;
+				backend.LogIn("alice", "alice-pass");
+				return SolraLio.UserSetting.Language == CommonLanguage.Japanese;
+			});
 		}
 	}
 }

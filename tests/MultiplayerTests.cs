@@ -38,7 +38,7 @@ sealed class Peer : AssemblyLoadContext
 
 	public dynamic Get(string type, string property) { return Type(type).GetProperty(property).GetValue(null); }
 
-	public void Step() { Call("UnityEngine.Engine", "Step", 0.1f); }
+	public void Step() { Call("UnityEngine.Engine", "Step", 0.05f); }
 }
 
 /// The multiplayer jobs (E1-E9): Ann's client is this process's scene, Bob's is a Peer's; both talk to one game server
@@ -58,6 +58,7 @@ public class MultiplayerTests : IDisposable
 		web.Reply = "{\"success\":true,\"errorCode\":\"0\",\"result\":77}";
 		Support.UseBasePath(web.BasePath);
 		Engine.Reset();
+		SolraLio.NullUser();
 		Debug.LogWritten += OnLog;
 		string init = "{\"success\":true,\"errorCode\":\"0\",\"result\":{\"setting\":{\"socialNetwork\":\"Muse\",\"servers\":[{\"name\":\"test\",\"ip\":\"127.0.0.1\",\"port\":"
 			+ server.Port + "}]},\"game\":{\"id\":5,\"title\":\"Game\",\"channelId\":6},\"gameUrl\":\"" + web.BasePath + "\"}}";
@@ -102,16 +103,17 @@ public class MultiplayerTests : IDisposable
 		return mp;
 	}
 
-	/// Runs both games' frames (0.1 s each) until the condition holds, for at least 40 simulated and 10 real seconds.
+	/// Runs both games' frames (0.05 s each, a few real milliseconds apart, so that game time outruns the server's replies
+	/// by little) until the condition holds, for at least 40 simulated and 20 real seconds.
 	void Until(Func<bool> done, string what)
 	{
 		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-		for (int i = 0; i < 400 || clock.ElapsedMilliseconds < 10000; i++)
+		for (int i = 0; i < 800 || clock.ElapsedMilliseconds < 20000; i++)
 		{
 			if (done()) return;
-			Engine.Step(0.1f);
+			Engine.Step(0.05f);
 			peer.Step();
-			Thread.Sleep(2);
+			Thread.Sleep(5);
 		}
 		Assert.Fail("Timed out waiting for " + what);
 	}

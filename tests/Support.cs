@@ -108,6 +108,12 @@ sealed class Backend : IDisposable
 		Assert.True(MelbeTix.SolraLio.LoginHandler(Reply(MelbeTix.SolraLio.Login(name, password))));
 	}
 
+	/// Waits until what a fire-and-forget request did is seen (the library does not wait for those replies).
+	public static void Eventually(Func<bool> seen)
+	{
+		Assert.True(SpinWait.SpinUntil(() => { Thread.Sleep(20); return seen(); }, 10000));
+	}
+
 	/// Runs frames of the engine stand-in until the condition holds.
 	public static void StepUntil(Func<bool> done)
 	{
