@@ -144,5 +144,7 @@ public enum AnimType
 	/// number unchanged.
 	/// </summary>
 	AttackClimbR			= 107,
-	AttackClimbL			= 108
+	AttackClimbL			= 108,
+	SpaghettiWalkHit		= 109,
+	SpaghettiClingHit		= 110
 }

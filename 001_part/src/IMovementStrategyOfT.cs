@@ -1,0 +1,3 @@
+public interface IMovementStrategy<ContextT> : IMovementStrategy, IStrategy<ContextT>
+{
+}
