@@ -1,0 +1,67 @@
+using UnityEngine;
+
+/// <summary>
+/// The burrow window: the bag (what the player has) and the shop (what can be bought), one shown at a time, and the tab
+/// buttons picking the item type both list. It stays shut while disabled (visiting a neighbour, a menu open).
+/// </summary>
+public class InventoryUI : WindowBase
+{
+	public BagBehavior bagControl;
+	public BagBehavior shopControl;
+
+	private bool showShop;
+	private bool enableUI = true;
+
+	public override bool Show
+	{
+		get { return base.Show; }
+		set { base.Show = value && enableUI; }
+	}
+
+	public bool ShowShop
+	{
+		get { return showShop; }
+		set
+		{
+			showShop = value;
+			bagControl.gameObject.SetActiveRecursively(!value);
+			shopControl.gameObject.SetActiveRecursively(value);
+			foreach (BagTabBtn tab in GetComponentsInChildren<BagTabBtn>())
+			{
+				tab.Swith(value);
+			}
+		}
+	}
+
+	public bool EnableUI
+	{
+		get { return enableUI; }
+		set
+		{
+			enableUI = value;
+			if (!value)
+			{
+				Show = false;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Holds the tabs disabled while the lists are rebuilt.
+	/// </summary>
+	public void SetTabButton(bool disable)
+	{
+		foreach (BagTabBtn tab in GetComponentsInChildren<BagTabBtn>())
+		{
+			tab.state = disable ? ButtonState.Disable : ButtonState.Normal;
+		}
+	}
+
+	/// <summary>
+	/// The inventory changed: the bag's list is made again with the new counts.
+	/// </summary>
+	public void ChangeItemCount()
+	{
+		bagControl.MakeList(bagControl.currentType, MuseSingleton<InventorySystem>.Instance.GetItemList(bagControl.currentType));
+	}
+}
