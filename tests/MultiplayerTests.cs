@@ -59,6 +59,7 @@ public class MultiplayerTests : IDisposable
 		Support.UseBasePath(web.BasePath);
 		Engine.Reset();
 		SolraLio.NullUser();
+		MuseUserData.ClearLocalUser();
 		Debug.LogWritten += OnLog;
 		string init = "{\"success\":true,\"errorCode\":\"0\",\"result\":{\"setting\":{\"socialNetwork\":\"Muse\",\"servers\":[{\"name\":\"test\",\"ip\":\"127.0.0.1\",\"port\":"
 			+ server.Port + "}]},\"game\":{\"id\":5,\"title\":\"Game\",\"channelId\":6},\"gameUrl\":\"" + web.BasePath + "\"}}";
