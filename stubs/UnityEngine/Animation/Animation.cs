@@ -225,6 +225,7 @@ namespace UnityEngine
 					if (p == typeof(AnimationEvent)) arg = ev;
 					else if (p == typeof(float)) arg = ev.floatParameter;
 					else if (p == typeof(int)) arg = ev.intParameter;
+					else if (p.IsEnum) arg = System.Enum.ToObject(p, ev.intParameter);
 					else if (typeof(Object).IsAssignableFrom(p)) arg = ev.objectReferenceParameter;
 					else arg = ev.stringParameter;
 				}

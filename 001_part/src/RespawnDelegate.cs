@@ -1,0 +1,4 @@
+/// <summary>
+/// Called once the players have respawned.
+/// </summary>
+public delegate void RespawnDelegate();
