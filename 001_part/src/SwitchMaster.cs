@@ -51,16 +51,17 @@ public class SwitchMaster : MuseBehaviour {
                 SwitchSendMessage("SwitchActivated", target);
             }
         } else {
-            // Records the hit order starting from 0. The order is not checked here.
+            // Records the hit order starting from 0. An ordered group must be hit in array order.
             target.ActivatedOrder = lastOrdered;
             target.Activated = true;
             lastOrdered++;
             bool needOrderReset = false;
             bool allHit = true;
-            // needOrderReset is never set, so the loop only computes allHit.
             for (int i = 0; !needOrderReset && i < switches.Length; i++) {
 				if (!switches[i].Activated) {
                     allHit = false;
+                } else if (ordered && switches[i].ActivatedOrder != i) {
+                    needOrderReset = true;
                 }
             }
 
@@ -72,6 +73,8 @@ public class SwitchMaster : MuseBehaviour {
                 if (allHit) {
                     ActivateMaster();
                 }
+            } else {
+                OrderFailure(target);
             }
         }
     }
