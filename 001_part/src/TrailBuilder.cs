@@ -1,130 +1,77 @@
-using System.Collections.Generic;
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
-/// Builds a ribbon mesh along a list of samples for a MultiTrailRenderer to draw. A self-sampling trail
-/// adds a sample where its transform stands each frame; otherwise its owner places the samples. Samples
-/// drift by their velocity and expire after their lifetime; the ribbon widens from minWidth at the first
-/// sample to maxWidth at the last, and is rebuilt whenever it is out of date.
+/// A ribbon through its samples, widening from minWidth at the first sample to maxWidth at the
+/// last. Self-sampling, it drops a sample at its position each frame that lives sampleLife
+/// seconds; otherwise its owner places the samples. Drawn by its MultiTrailRenderer.
 /// </summary>
-public class TrailBuilder : MonoBehaviour
-{
-	public List<TrailSample> samples = new List<TrailSample>();
+public class TrailBuilder : MonoBehaviour {
 	public bool selfSampling = true;
-	public float sampleLifetime = 1f;
+	public float sampleLife = 1.0f;
 	public float minWidth = 0.1f;
 	public float maxWidth = 0.1f;
-	public bool meshOutOfDate;
-
+	
+	[System.NonSerialized] public List<TrailSample> samples = new List<TrailSample>();
+	[System.NonSerialized] public bool meshOutOfDate = true;
+	[System.NonSerialized] public Vector3[] vertices = new Vector3[0];
+	[System.NonSerialized] public Vector2[] uvs = new Vector2[0];
+	
 	private MultiTrailRenderer trailRenderer;
-	private Mesh mesh;
-
-	public void SetRenderer(MultiTrailRenderer renderer)
-	{
-		trailRenderer = renderer;
+	
+	public void SetRenderer(MultiTrailRenderer newRenderer) {
+		if (trailRenderer != null) trailRenderer.trails.Remove(this);
+		trailRenderer = newRenderer;
+		if (trailRenderer != null) trailRenderer.trails.Add(this);
 	}
-
-	public MultiTrailRenderer TrailRenderer
-	{
-		get { return trailRenderer; }
-	}
-
-	public Mesh Mesh
-	{
-		get { return mesh; }
-	}
-
-	/// <summary>
-	/// Places each sample along the trail by the distance walked from the first one.
-	/// </summary>
-	public void UpdateUVs()
-	{
-		float total = 0f;
-		for (int i = 1; i < samples.Count; i++)
-		{
-			total += Vector3.Distance(samples[i - 1].position, samples[i].position);
-		}
-		float walked = 0f;
-		for (int i = 0; i < samples.Count; i++)
-		{
+	
+	public void UpdateUVs() {
+		float along = 0;
+		for (int i = 0; i < samples.Count; i++) {
 			TrailSample s = samples[i];
-			if (i > 0)
-			{
-				walked += Vector3.Distance(samples[i - 1].position, s.position);
-			}
-			s.u = total > 0f ? walked / total : 0f;
+			if (i > 0) along += Vector3.Distance(samples[i - 1].position, s.position);
+			s.uv = along;
 			samples[i] = s;
 		}
 		meshOutOfDate = true;
 	}
-
-	private void Update()
-	{
-		float dT = Time.deltaTime;
-		for (int i = samples.Count - 1; i >= 0; i--)
-		{
+	
+	protected void Update() {
+		float dt = Time.deltaTime;
+		if (selfSampling) {
+			samples.Add(new TrailSample(transform, sampleLife));
+		}
+		for (int i = samples.Count - 1; i >= 0; i--) {
 			TrailSample s = samples[i];
-			if (s.Expired)
-			{
-				samples.RemoveAt(i);
-				meshOutOfDate = true;
-				continue;
-			}
-			if (s.velocity != Vector3.zero)
-			{
-				s.position += s.velocity * dT;
-				samples[i] = s;
-				meshOutOfDate = true;
-			}
+			s.life -= dt;
+			s.position += s.velocity * dt;
+			if (s.life <= 0) samples.RemoveAt(i);
+			else samples[i] = s;
 		}
-		if (selfSampling)
-		{
-			samples.Add(new TrailSample(transform, sampleLifetime));
-			UpdateUVs();
-		}
-		if (meshOutOfDate)
-		{
-			BuildMesh();
-		}
+		if (selfSampling) UpdateUVs();
+		meshOutOfDate |= samples.Count > 0;
 	}
-
+	
 	/// <summary>
-	/// Two vertices a sample, either side of the trail across the play plane (the view looks along x).
+	/// Two vertices a sample, either side of the trail across the view direction.
 	/// </summary>
-	private void BuildMesh()
-	{
-		if (mesh == null)
-		{
-			mesh = new Mesh();
-		}
+	public void BuildMesh(Vector3 viewDirection) {
 		int n = samples.Count;
-		Vector3[] vertices = new Vector3[n * 2];
-		Vector2[] uv = new Vector2[n * 2];
-		int[] triangles = new int[System.Math.Max(0, n - 1) * 6];
-		for (int i = 0; i < n; i++)
-		{
-			Vector3 p = samples[i].position;
+		vertices = new Vector3[2 * n];
+		uvs = new Vector2[2 * n];
+		for (int i = 0; i < n; i++) {
 			Vector3 along = samples[System.Math.Min(i + 1, n - 1)].position - samples[System.Math.Max(i - 1, 0)].position;
-			Vector3 side = Vector3.Cross(along, Vector3.right).normalized;
-			float halfWidth = Mathf.Lerp(minWidth, maxWidth, n > 1 ? (float) i / (n - 1) : 1f) * 0.5f;
-			vertices[i * 2] = p + side * halfWidth;
-			vertices[i * 2 + 1] = p - side * halfWidth;
-			uv[i * 2] = new Vector2(samples[i].u, 0f);
-			uv[i * 2 + 1] = new Vector2(samples[i].u, 1f);
-			if (i < n - 1)
-			{
-				int t = i * 6, v = i * 2;
-				triangles[t] = v;
-				triangles[t + 1] = v + 2;
-				triangles[t + 2] = v + 1;
-				triangles[t + 3] = v + 1;
-				triangles[t + 4] = v + 2;
-				triangles[t + 5] = v + 3;
-			}
+			float width = n > 1 ? Mathf.Lerp(minWidth, maxWidth, i / (float) (n - 1)) : minWidth;
+			Vector3 side = Vector3.Cross(along, viewDirection).normalized * (width * 0.5f);
+			vertices[2 * i] = samples[i].position - side;
+			vertices[2 * i + 1] = samples[i].position + side;
+			uvs[2 * i] = new Vector2(samples[i].uv, 0);
+			uvs[2 * i + 1] = new Vector2(samples[i].uv, 1);
 		}
-		mesh.vertices = vertices;
-		mesh.uv = uv;
-		mesh.triangles = triangles;
 		meshOutOfDate = false;
+	}
+	
+	protected void OnDestroy() {
+		SetRenderer(null);
 	}
 }

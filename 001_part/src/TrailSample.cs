@@ -1,28 +1,19 @@
 using UnityEngine;
 
 /// <summary>
-/// One point of a TrailBuilder's trail: taken where a transform stands, it drifts by its velocity and is
-/// dropped once its lifetime has passed. u is its place along the trail (0 at the first sample, 1 at the last).
+/// A point of a trail: it moves by its velocity and is dropped when its life runs out
+/// (PositiveInfinity: never). uv is its distance along the trail, set by TrailBuilder.UpdateUVs.
 /// </summary>
-public struct TrailSample
-{
+public struct TrailSample {
 	public Vector3 position;
 	public Vector3 velocity;
-	public float birthTime;
-	public float lifetime;
-	public float u;
-
-	public TrailSample(Transform source, float lifetime)
-	{
+	public float life;
+	public float uv;
+	
+	public TrailSample(Transform source, float life) {
 		position = source.position;
 		velocity = Vector3.zero;
-		birthTime = Time.time;
-		this.lifetime = lifetime;
-		u = 0f;
-	}
-
-	public bool Expired
-	{
-		get { return Time.time - birthTime > lifetime; }
+		this.life = life;
+		uv = 0;
 	}
 }
