@@ -1,0 +1,6 @@
+/// <summary>
+/// How a placement rule's result combines with the rules before it.
+/// </summary>
+public enum PlacementBoolean
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// How a placement rule compares the property it reads.
+/// </summary>
+public enum PlacementTest
+{
+}
