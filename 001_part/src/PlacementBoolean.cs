@@ -1,9 +1,6 @@
-using System;
-
 /// <summary>
-/// How a PlacementRule combines with the others; no rule reads it yet.
+/// How a placement rule's result combines with the rules before it.
 /// </summary>
-[Serializable]
-public class PlacementBoolean
+public enum PlacementBoolean
 {
 }

@@ -1,9 +1,6 @@
-using System;
-
 /// <summary>
-/// The property a PlacementRule looks at; no rule reads it yet.
+/// The property of a spot a placement rule tests.
 /// </summary>
-[Serializable]
-public class PlacementProperty
+public enum PlacementProperty
 {
 }

@@ -1,9 +1,6 @@
-using System;
-
 /// <summary>
-/// The test a PlacementRule applies to its property; no rule reads it yet.
+/// How a placement rule compares the property it reads.
 /// </summary>
-[Serializable]
-public class PlacementTest
+public enum PlacementTest
 {
 }
