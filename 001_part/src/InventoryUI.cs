@@ -1,13 +1,15 @@
 using UnityEngine;
 
 /// <summary>
-/// The burrow window: the bag (what the player has) and the shop (what can be bought), one shown at a time, and the tab
-/// buttons picking the item type both list. It stays shut while disabled (visiting a neighbour, a menu open).
+/// The burrow window: the bag (what the player has) and the shop (what can be bought), one shown at a time (its market
+/// button opens the shop, the burrow button goes back to the bag), and the tab buttons picking the item type both list. It
+/// stays shut while disabled (visiting a neighbour, a menu open).
 /// </summary>
 public class InventoryUI : WindowBase
 {
 	public BagBehavior bagControl;
 	public BagBehavior shopControl;
+	public UIWidget marketButton;
 
 	private bool showShop;
 	private bool enableUI = true;
@@ -24,13 +26,23 @@ public class InventoryUI : WindowBase
 		set
 		{
 			showShop = value;
-			bagControl.gameObject.SetActiveRecursively(!value);
-			shopControl.gameObject.SetActiveRecursively(value);
+			ShowList(bagControl, !value);
+			ShowList(shopControl, value);
 			foreach (BagTabBtn tab in GetComponentsInChildren<BagTabBtn>())
 			{
 				tab.Swith(value);
 			}
 		}
+	}
+
+	/// <summary>
+	/// A list out of view is neither drawn nor clicked, but stays active so it can be made again while hidden.
+	/// </summary>
+	private static void ShowList(BagBehavior list, bool show)
+	{
+		UIRoot root = list.GetComponent<UIRoot>();
+		root.enabled = show;
+		root.guiCam.enabled = show;
 	}
 
 	public bool EnableUI
@@ -43,6 +55,14 @@ public class InventoryUI : WindowBase
 			{
 				Show = false;
 			}
+		}
+	}
+
+	private void OnMouseButtonUpChild(UIWidget button)
+	{
+		if (button == marketButton)
+		{
+			ShowShop = true;
 		}
 	}
 

@@ -265,7 +265,7 @@ public partial class NestObjectType : InterObject {
                     int objId = tempDic[idIndex];
 
                     MuseLog.Log("[Info] Mouse left up on object id: " + tempId.ToString() + ", item type id: " + tempItemTypeId.ToString());
-                    if (NestMenu.Instance.cursorMode == NestMenu.CursorMode.TEND) {
+                    if (NestMenu.Instance.cursorMode == NestMenu.CursorMode.SELECT) {
                         /* Execute Tending */
                         if (timer > preventRepeatTime) {
                             if (MuseSingleton<AccountSystem>.Instance.selfId == MuseSingleton<AccountSystem>.Instance.viewingNeighborId)

@@ -158,9 +158,9 @@ public class PrefabInstantiaterImp
                     MuseLog.Log("[Info] The item should put in plant zone ID: " + plantZoneId);
                     rtnObj = CreatePrefab(prefabName, zone.transform.position, "_id:" + objId);
                     // The item is recorded in the zone map only if that zone is already
-                    // registered; if no zone name matches, nothing is created and null is
-                    // returned.
-                    if(NestMenu.PlantZoneItemMap.ContainsKey(zone.name))
+                    // registered and getNest has not listed it there; if no zone name matches,
+                    // nothing is created and null is returned.
+                    if(NestMenu.PlantZoneItemMap.ContainsKey(zone.name) && !NestMenu.PlantZoneItemMap[zone.name].Contains("_id:" + objId))
                     {
                         NestMenu.PlantZoneItemMap[zone.name].Add("_id:"  + objId);
                         MuseLog.Log(string.Format("[Info] Add item: {0} to plant zone: {1}", ("_id:" + objId), zone.name));
