@@ -4,6 +4,7 @@ using UnityEngine;
 /// The Decline button of a neighbour-care row (its parent): laid out right of the row's Accept button, with the row's
 /// two end pieces beside it; a click declines the help of neighbour playerId.
 /// </summary>
+[RequireComponent(typeof(GUITexture))]
 public class NeighborCareDeclineBtn : MonoBehaviour
 {
 	public int playerId;

@@ -6,11 +6,12 @@ using UnityEngine;
 /// NestSystem.PageOfNeighborCare. Answering a row tells the server and takes that neighbour off, so the next ones move
 /// up; the panel closes with the last. While it is up the player and the home menus are put away.
 /// </summary>
+[RequireComponent(typeof(GUITexture))]
 public class NeighborCareMsg : MonoBehaviour
 {
 	private static NeighborCareMsg instance;
 
-	public SingleNeighborCare[] rows;
+	public SingleNeighborCare[] rows = new SingleNeighborCare[0];
 	public int numOfEachPage = 3;
 	public float width = 560.0f;
 	public float height = 330.0f;

@@ -3,6 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The body of a message window: its GUITexture covers the rect while shown and is parked off screen while hidden.
 /// </summary>
+[RequireComponent(typeof(GUITexture))]
 public class WindowBackground : MonoBehaviour
 {
     private Rect rect;

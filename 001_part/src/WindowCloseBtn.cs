@@ -3,6 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The close button in the top right corner of the shared message window; a click closes the window.
 /// </summary>
+[RequireComponent(typeof(GUITexture))]
 public class WindowCloseBtn : MonoBehaviour
 {
     public float width = 30.0f;

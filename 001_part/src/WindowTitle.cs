@@ -4,9 +4,10 @@ using UnityEngine;
 /// The title bar of a message window: a strip of the given height along the top of the window's rect, with the title
 /// text centred on it.
 /// </summary>
+[RequireComponent(typeof(GUITexture))]
+[RequireComponent(typeof(GUIText))]
 public class WindowTitle : MonoBehaviour
 {
-    public HintLabel titleText;
     public float height = 26.0f;
 
     private Rect rect;
@@ -18,16 +19,8 @@ public class WindowTitle : MonoBehaviour
         set
         {
             isShow = value;
-            if (isShow)
-            {
-                guiTexture.pixelInset = new Rect(rect.xMin, rect.yMax - height, rect.width, height);
-                titleText.SetPosition(new Vector2((rect.xMin + rect.xMax) / 2, rect.yMax - height / 2));
-            }
-            else
-            {
-                guiTexture.pixelInset = new Rect(-1000, -1000, 0, 0);
-                titleText.SetPosition(new Vector2(-1000, -1000));
-            }
+            guiTexture.pixelInset = isShow ? new Rect(rect.xMin, rect.yMax - height, rect.width, height) : new Rect(-1000, -1000, 0, 0);
+            guiText.pixelOffset = isShow ? new Vector2((rect.xMin + rect.xMax) / 2, rect.yMax - height / 2) : new Vector2(-1000, -1000);
         }
     }
 
@@ -39,6 +32,6 @@ public class WindowTitle : MonoBehaviour
 
     public void SetTitle(string title)
     {
-        titleText.SetText(title);
+        guiText.text = title;
     }
 }
