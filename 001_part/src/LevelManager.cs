@@ -320,7 +320,7 @@ public class LevelManager : ManagedCode {
 		// Cleared after use so the next level load starts from its entrance unless resumed again.
 		GameResumed = false;
 		MusicManager.Play (0);
-		PrefsDB.LastLevel = CurrentLevel.name;
+		PrefsDB.LastLevel = CurrentLevel.sceneName;
 		
 		startTime = Time.time;
 		if (VisualizationLog.Instance != null) {
