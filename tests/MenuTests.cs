@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// The menus (JOBS C1, C2, C4-C7, C10, C12) built as their scenes hold them, under a UIRoot with its GUI camera
+/// The menus (JOBS C1, C2, C4-C7, C10-C12) built as their scenes hold them, under a UIRoot with its GUI camera
 /// (1024x768), and driven with the mouse through UIRoot's picking; the layout rules of UIWidget; PrefsDB.
 public class MenuTests
 {
@@ -519,6 +519,26 @@ public class MenuTests
 		Engine.Step(0.02f);
 		Assert.Equal("2/12", counter.EssenceCountText.guiText.text);
 		Assert.Empty(Errors);
+	}
+
+	[Fact]
+	public void CreditsRollUpFasterWhileJumpIsHeldThenReturnToTheStartMenu()
+	{
+		NewScene();
+		LevelBuilder.Input();
+		ScrollingUIRegion roll = new GameObject("Credits").AddComponent<ScrollingUIRegion>();
+		LevelBuilder.Set(roll, "endPoint", 3f);
+		Run(1f);
+		Assert.InRange(roll.transform.position.y, 0.9f, 1.1f);
+		LevelBuilder.Hold(GameInput.Action.Jump);
+		Run(0.5f);
+		LevelBuilder.Hold(GameInput.Action.Jump, false);
+		Assert.InRange(roll.transform.position.y, 1.9f, 2.1f);
+		Run(1f);
+		Assert.Equal("", Application.loadedLevelName);
+		Run(4.1f);
+		Assert.Equal(LoadingMenu.LOAD_MENU_NAME, Application.loadedLevelName);
+		Assert.Equal("StartMenu", LoadingMenu.LevelString);
 	}
 
 	[Fact]
