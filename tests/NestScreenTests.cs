@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Collections.Generic;
 using UnityEngine;
@@ -136,9 +137,9 @@ public partial class NestSystemTests
 	}
 
 	/// A screen object the nest's lookups find (tagged "Nest").
-	static T Tagged<T>(string name) where T : Component
+	static T Tagged<T>(string name, float z = 1) where T : Component
 	{
-		GUITexture picture = Gui(null, name);
+		GUITexture picture = Gui(null, name, z);
 		picture.gameObject.tag = "Nest";
 		return picture.gameObject.AddComponent<T>();
 	}
@@ -211,6 +212,91 @@ public partial class NestSystemTests
 		MouseCursorMode cursor = Obj(null, "MouseCursorMode").AddComponent<MouseCursorMode>();
 		cursor.cursorMove = new Texture2D(48, 48) { name = "CursorMove" };
 		cursor.cursorClear = new Texture2D(32, 32) { name = "CursorClear" };
+		MissionScreens();
+
+		InventoryUI burrow = menu.inventoryUI;
+		Widget<BurrowBtn>(hud.transform, "BurrowBtn", 0.9f, 0.02f, 0.08f, 0.08f);
+		Widget<CloseBtn>(burrow.transform, "CloseBtn", 0.02f, 0.9f, 0.05f, 0.06f);
+		burrow.gameObject.AddComponent<BagWindow>();
+		BagTabBtn stamina = Widget<BagTabBtn>(burrow.bagControl.transform, "StaminaTab", 0.25f, 0.5f, 0.1f, 0.1f);
+		stamina.itemType = "stamina";
+		foreach (string parts in new[] { "burrowParts", "marketParts", "burrowText", "marketText" }) Set(stamina, parts, new UIButtonPart[0]);
+		Set(burrow.shopControl, "countPerWin", 2);
+	}
+
+	/// The mission column's buttons, the list (its tiles, arrows and close button), the details and the reward panel, on the
+	/// menus' objects; the mission icons as the "Nest" bundle holds them.
+	static void MissionScreens()
+	{
+		foreach (string icon in new[] { "Lily", "Neighbor", "Feathers", "Bush", "Hovel", "Squirrel", "Briars" })
+		{
+			GameObject prefab = Prefab("Nest", "Icon_Mission_" + icon);
+			if (prefab.GetComponent<GUITexture>() != null) continue;
+			prefab.transform.localScale = Vector3.zero;
+			prefab.AddComponent<GUITexture>().texture = new Texture2D(121, 121) { name = prefab.name };
+		}
+		NestMissionMenu.Instance.moreMissionImg = new Texture2D(56, 56) { name = "MoreMissions" };
+		NestMissionMenu.Instance.LineIndicator.sharedMaterial = new Material(Shader.Find("Line"));
+		for (int i = 0; i < 5; i++) Gui<NestMissionBtn>(null, "MissionBtn" + i, 2);
+		Hint(null, "MissionHintText");
+
+		MoreMissionMenu list = MoreMissionMenu.Instance;
+		Panel(list.gameObject);
+		list.titleTexture = Gui(null, "Title", 2);
+		list.titleSeperator = Gui(null, "Separator", 2);
+		list.titleText = Obj(null, "TitleText").AddComponent<GUIText>();
+		for (int i = 0; i < 6; i++)
+		{
+			MoreMissionBtn tile = Gui<MoreMissionBtn>(null, "MoreMission" + i, 3);
+			Hint(tile.transform, "MoreMissionBtnName");
+			Gui<MoreMissionBtnCompleteImg>(tile.transform, "MoreMissionBtnCompleteImg");
+		}
+		Tagged<MoreMissionLeftArrow>("LeftArrow", 3);
+		Tagged<MoreMissionRightArrow>("RightArrow", 3);
+		Tagged<MoreMissionCloseBtn>("MissionsClose", 6);
+
+		DetailedMissionMenu details = DetailedMissionMenu.Instance;
+		Panel(details.gameObject, 4);
+		details.titleTexture = Gui(null, "Title", 4);
+		details.titleSeperator = Gui(null, "Separator", 4);
+		details.titleText = Hint(null, "TitleText");
+		details.descriptionText = Hint(null, "Description");
+		details.missionNameText = Obj(null, "Name").AddComponent<GUIText>();
+		details.missionIcon = Gui(null, "Icon", 5);
+		details.goalTexts = new HintLabel[3];
+		details.goalIcons = new GoalIcon[3];
+		for (int i = 0; i < 3; i++)
+		{
+			details.goalTexts[i] = Hint(null, "Goal" + i);
+			details.goalIcons[i] = Gui<GoalIcon>(null, "GoalIcon" + i, 5);
+			details.goalIcons[i].rankNumGuiText = Hint(null, "GoalRank" + i);
+			details.goalIcons[i].completeGuiTexture = Gui(null, "GoalCheck" + i, 5);
+		}
+		details.okBtnTexture = Gui(null, "Ok", 6);
+		details.okBtnTexture.gameObject.AddComponent<DetailedMissionOkBtn>();
+		details.okBtnText = Hint(null, "OkText");
+
+		MissionRewardUI rewards = MissionRewardUI.Instance;
+		Panel(rewards.gameObject, 4);
+		rewards.titleTexture = Gui(null, "Title", 4);
+		rewards.titleSeperator = Gui(null, "Separator", 4);
+		rewards.titleText = Hint(null, "TitleText");
+		rewards.AllRewardItems = new MissionRewardItem[3];
+		for (int i = 0; i < 3; i++)
+		{
+			MissionRewardItem row = rewards.AllRewardItems[i] = Obj(null, "Reward" + i).AddComponent<MissionRewardItem>();
+			row.rewardItemText = Hint(null, "RewardText" + i);
+			row.rewardItemIcon = Gui(null, "RewardIcon" + i, 5);
+		}
+		Tagged<RewardUiCloseBtn>("RewardsClose", 6);
+	}
+
+	/// A menu's own picture: the menu's object drawn by its pixel inset at depth z.
+	static void Panel(GameObject menu, float z = 1)
+	{
+		menu.transform.position = new Vector3(0, 0, z);
+		menu.transform.localScale = Vector3.zero;
+		menu.AddComponent<GUITexture>();
 	}
 
 	/// A button of the message window, laid out from the window's top left.
@@ -362,6 +448,221 @@ public partial class NestSystemTests
 		ClickGui(ModeButton(NestMenu.CursorMode.MOVE).guiTexture);
 		Assert.Equal(NestMenu.CursorMode.SELECT, menu.cursorMode);
 		Assert.Equal(new Color(0.3f, 0.3f, 0.3f, 0.3f), move.color);
+	}
+
+	[Fact]
+	public void F21_InEditModeTheViewMovesWithTheScreenEdgesInsideTheNest()
+	{
+		Start();
+		Loaded();
+		Frames(1);
+		ClickGui(ModeButton(NestMenu.CursorMode.MOVE).guiTexture);
+		Transform view = menu.nestControl.transform;
+		Vector3 start = view.position;
+		Input.SetMousePosition(new Vector3(512, 760, 0));
+		Frames(0.5f);
+		Assert.True(view.position.y > start.y);
+		Assert.Equal(start.z, view.position.z);
+		Frames(5);
+		Assert.InRange(view.position.y, 14.5f, 15f);
+		Input.SetMousePosition(new Vector3(1000, 740, 0));
+		Vector3 inCorner = view.position;
+		Frames(0.5f);
+		Assert.Equal(inCorner, view.position);
+		Input.SetMousePosition(new Vector3(20, 384, 0));
+		Frames(0.5f);
+		Assert.True(view.position.z < inCorner.z);
+
+		ClickGui(ModeButton(NestMenu.CursorMode.SELECT).guiTexture);
+		Vector3 selected = view.position;
+		Input.SetMousePosition(new Vector3(20, 384, 0));
+		Frames(0.5f);
+		Assert.Equal(selected, view.position);
+	}
+
+	[Fact]
+	public void F23_TheLoadingCoverCountsFadesAndLetsThePlayersIn()
+	{
+		Start();
+		LevelBuilder.Gate<LevelEntrance>("Entrance", new Vector3(0, 1, 20)).gameObject.tag = "LevelEntrance";
+		LevelManager.Instance.playerPrefab = (GameObject) typeof(LevelBuilder).GetMethod("PlayerPrefab", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+		mainCam.gameObject.AddComponent<WRAP_CameraControl>();
+		NestLoadingPage cover = NestLoadingPage.Instance;
+		Until(() => cover.descriptionText.GetText() == "Loading loots.", "the loots' step");
+		Assert.InRange(cover.Percentage, 92, 99);
+		Assert.Equal(new Rect(0, 0, 1024, 768), cover.guiTexture.pixelInset);
+		Until(() => cover.Percentage == 100, "the count to reach 100");
+		Frames(1.6f);
+		Assert.InRange(cover.guiTexture.color.a, 0.3f, 0.7f);
+		Assert.True(cover.IsShow);
+		Assert.Empty(LevelManager.GetPlayers());
+		Until(() => !cover.IsShow, "the cover to fade");
+		Frames(0.1f);
+		Assert.Equal(new Rect(-1000, -1000, 0, 0), cover.guiTexture.pixelInset);
+		Assert.Equal(new[] { Creavure.Bitey, Creavure.Pokey }, LevelManager.GetPlayers().Select(p => p.CurrentCreavure));
+		Assert.True(NeighborsMenu.IsShow && MouseCursorMode.IsShow && NestMissionMenu.Instance.IsShow);
+	}
+
+	static List<T> All<T>(Func<T, float> order) where T : Component
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().OrderBy(order).ToList();
+	}
+
+	static string Name(MoreMissionBtn tile) { return tile.transform.FindChild("MoreMissionBtnName").GetComponent<HintLabel>().GetText(); }
+
+	[Fact]
+	public void F17_TheMissionColumnTheListPagesAndAMissionsDetails()
+	{
+		Start("dave", 45);
+		Loaded();
+		Frames(3);
+		List<NestMissionBtn> column = All<NestMissionBtn>(b => b.order);
+		Assert.Equal(new[] { 0, 1, 2, 3, 4 }, column.Select(b => b.order));
+		Assert.All(column, b => Assert.Equal(20, b.guiTexture.pixelInset.x));
+		Assert.Equal("MoreMissions", column[4].guiTexture.texture.name);
+		Input.SetMousePosition(new Vector3(40, column[0].guiTexture.pixelInset.y + 40, 0));
+		Engine.Step(0.02f);
+		Assert.Equal("Green Thumb", Find("MissionHintText").GetComponent<HintLabel>().GetText());
+
+		ClickGui(column[4].guiTexture);
+		MoreMissionMenu list = MoreMissionMenu.Instance;
+		Assert.True(list.IsShow);
+		List<MoreMissionBtn> tiles = All<MoreMissionBtn>(t => t.Column * 10 + t.Order);
+		Until(() => tiles.All(t => Name(t) != ""), "the list's first page");
+		Assert.Equal("MISSIONS", list.titleText.text);
+		Assert.Equal(new[] { "Green Thumb", "Good Neighbour", "Feather Collector", "Gardener", "Builder", "Squirrel Friend" }, tiles.Select(Name));
+		ClickGui(Find("RightArrow").guiTexture);
+		Until(() => Name(tiles[0]) == "Briar Cutter", "the second page");
+		Frames(1);
+		Assert.All(tiles.Skip(1), t => Assert.True(t.guiTexture.pixelInset.x < 0));
+		ClickGui(Find("LeftArrow").guiTexture);
+		Until(() => Name(tiles[1]) == "Good Neighbour", "the first page again");
+
+		ClickGui(tiles[1].guiTexture);
+		DetailedMissionMenu details = DetailedMissionMenu.Instance;
+		Until(() => details.titleText.GetText() == "Good Neighbour", "the mission's details");
+		Assert.Equal("Help your neighbours three times.", details.descriptionText.GetText());
+		Assert.Equal("Help a neighbour     0/3", details.goalTexts[0].GetText());
+		Assert.Equal("1", details.goalIcons[0].rankText);
+		Assert.Equal("Icon_Mission_Neighbor", details.missionIcon.texture.name);
+		Assert.Equal("okay!", details.okBtnText.GetText());
+		ClickGui(details.okBtnTexture);
+		Assert.False(details.IsShow);
+		Assert.True(list.IsShow);
+		ClickGui(Find("MissionsClose").guiTexture);
+		Assert.False(list.IsShow);
+		Assert.True(NestMissionMenu.Instance.IsShow && menu.inventoryUI.EnableUI);
+	}
+
+	[Fact]
+	public void F18_AProgressHintThenAFinishedMissionsRewards()
+	{
+		Start();
+		Loaded();
+		Frames(3);
+		ClickNest("_id:1_itemId:3001");
+		HintLabel progress = NestMissionMenu.Instance.NewProgressText;
+		Until(() => progress.GetText() == "New Progress!", "the progress hint");
+		NestMissionBtn green = All<NestMissionBtn>(b => b.order).Single(b => b.MissionId == 1);
+		Assert.Equal(green.guiTexture.pixelInset.x + 65, progress.guiText.pixelOffset.x);
+		Assert.True(NestMissionMenu.Instance.LineIndicator.enabled);
+
+		Inventory.SendUseItem(3001, 7);
+		MissionRewardUI rewards = MissionRewardUI.Instance;
+		Until(() => rewards.IsShow, "the mission to be completed");
+		Assert.False(NestMissionMenu.Instance.IsShow || menu.inventoryUI.EnableUI);
+		Until(() => rewards.AllRewardItems[0].RewardItemText != "", "the rewards");
+		Assert.Equal("Rewards", rewards.titleText.GetText());
+		Assert.Equal(new[] { "1. Reward: 50  Coins", "2. Reward: 10  Exp", "" }, rewards.AllRewardItems.Select(r => r.RewardItemText));
+		Assert.Equal("", progress.GetText());
+		ClickGui(Find("RewardsClose").guiTexture);
+		Assert.False(rewards.IsShow);
+		Assert.True(NestMissionMenu.Instance.IsShow && menu.inventoryUI.EnableUI);
+		Until(() => NestMissionMenu.Instance.GetMissionById(3) != null, "the next mission");
+	}
+
+	static List<int> Listed(BagBehavior list) { return Icons(list).Select(i => i.itemID).ToList(); }
+
+	[Fact]
+	public void F4_TheBurrowOpensItsTabsSwitchAndTheListScrolls()
+	{
+		Start();
+		Loaded();
+		InventoryUI burrow = menu.inventoryUI;
+		Click(hud.GetComponentsInChildren<BurrowBtn>()[0]);
+		Assert.True(burrow.Show);
+		Assert.False(burrow.ShowShop || MouseCursorMode.IsShow || NestMissionMenu.Instance.IsShow);
+		Assert.Equal(new[] { 201 }, Listed(burrow.bagControl));
+		Click(burrow.bagControl.GetComponentsInChildren<BagTabBtn>().Single(t => t.itemType == "plants"));
+		Assert.Equal(new[] { 3001 }, Listed(burrow.bagControl));
+		Assert.Equal(new[] { 3001, 3002 }, Listed(burrow.shopControl));
+		Click(burrow.bagControl.GetComponentsInChildren<BagTabBtn>().Single(t => t.itemType == "stamina"));
+		Assert.Equal(new[] { 201, 202, 203 }, Listed(burrow.shopControl));
+
+		Click(burrow.marketButton);
+		Assert.True(burrow.ShowShop);
+		UIWidget icons = burrow.shopControl.IconList;
+		Input.SetMousePosition(new Vector3(600, 600, 0));
+		Press(true);
+		for (int x = 570; x >= 450; x -= 30)
+		{
+			Input.SetMousePosition(new Vector3(x, 600, 0));
+			Engine.Step(0.02f);
+		}
+		Assert.Equal(-0.1f, icons.Position.x, 3);
+		Assert.False(burrow.shopControl.CanDragLeft);
+		Press(false);
+		Frames(0.5f);
+		Assert.Equal(-0.1f, icons.Position.x, 3);
+		Press(true);
+		Input.SetMousePosition(new Vector3(480, 600, 0));
+		Engine.Step(0.02f);
+		Assert.Equal(-0.1f + 30 / 1024f, icons.Position.x, 3);
+		Press(false);
+		Frames(0.5f);
+		Assert.Equal(0, icons.Position.x, 3);
+
+		Click(hud.GetComponentsInChildren<BurrowBtn>()[0]);
+		Assert.False(burrow.ShowShop);
+		Click(burrow.GetComponentsInChildren<CloseBtn>()[0]);
+		Assert.False(burrow.Show);
+		Assert.True(MouseCursorMode.IsShow && NestMissionMenu.Instance.IsShow);
+	}
+
+	[Fact]
+	public void F12_AnObjectMovesToAnotherZoneButNotToOneOfTheWrongType()
+	{
+		Start();
+		Loaded();
+		Frames(1);
+		ClickGui(ModeButton(NestMenu.CursorMode.MOVE).guiTexture);
+		GameObject lily = Find("_id:1_itemId:3001");
+		ClickNest(lily.name);
+		Assert.True(lily.GetComponent<NestObjectType>().isMoving);
+		Assert.False(NeighborsMenu.IsShow || MouseCursorMode.IsShow);
+		PointAt(Find("_PlantZone:7").transform.position);
+		Assert.Equal(Find("_PlantZone:7").transform.position, lily.transform.position);
+		Press(true);
+		Press(false);
+		Assert.False(lily.GetComponent<NestObjectType>().isMoving);
+		Assert.Equal(Find("_PlantZone:7").transform.position, lily.transform.position);
+		Assert.Equal(new[] { lily.name }, NestMenu.PlantZoneItemMap["_PlantZone:7"]);
+		Assert.Empty(NestMenu.PlantZoneItemMap["_PlantZone:1"]);
+		Assert.True(NeighborsMenu.IsShow && MouseCursorMode.IsShow);
+
+		ClickNest(lily.name);
+		PointAt(Find("_PlantZone:12").transform.position);
+		Press(true);
+		Press(false);
+		Assert.Empty(NestMenu.PlantZoneItemMap["_PlantZone:12"]);
+		Assert.True(lily.GetComponent<NestObjectType>().isMoving);
+		PointAt(new Vector3(0, 5.5f, 7.5f));
+		Press(true);
+		Press(false);
+		Assert.False(lily.GetComponent<NestObjectType>().isMoving);
+		Assert.Equal(Find("_PlantZone:7").transform.position, lily.transform.position);
+		Assert.Equal(new[] { lily.name }, NestMenu.PlantZoneItemMap["_PlantZone:7"]);
+		Assert.True(NeighborsMenu.IsShow && MouseCursorMode.IsShow);
 	}
 
 	[Fact]
