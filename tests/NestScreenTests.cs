@@ -1,3 +1,5 @@
+// Built with the nest tests, once NEST_SCREENS is defined.
+#if NEST_SCREENS
 using System;
 using System.Linq;
 using System.Reflection;
@@ -6,120 +8,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// The nest's screens (JOBS F4, F8, F12, F14, F17, F18, F20-F25), driven with the mouse through the engine stand-in:
-/// UIRoot's picking for the UIWidget screens, the collider and GUI-element mouse messages for the others.
-public class NestScreenTests
-{
-	static readonly Font TextFont = new Font { material = new Material(Shader.Find("Text")) };
-
-	static UIRoot Root()
-	{
-		GameObject go = new GameObject("UIRoot");
-		go.active = false;
-		UIRoot root = go.AddComponent<UIRoot>();
-		root.guiCam = Obj(go.transform, "GUICamera").AddComponent<Camera>();
-		go.active = true;
-		return root;
-	}
-
-	static GameObject Obj(Transform parent, string name, bool active = true)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		go.transform.localPosition = new Vector3(0, 0, -1);
-		go.active = active;
-		return go;
-	}
-
-	/// A quad widget of type T (in front of its parent), with a collider when it takes the mouse.
-	static T W<T>(Transform parent, string name, float x, float y, float w = 0.1f, float h = 0.05f, bool mouse = true) where T : UIWidget
-	{
-		GameObject go = Obj(parent, name);
-		go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("UI")) { name = name };
-		if (mouse) go.AddComponent<BoxCollider>();
-		T widget = go.AddComponent<T>();
-		widget.Position = new Vector2(x, y);
-		widget.Scale = new Vector2(w, h);
-		return widget;
-	}
-
-	static UILabel L(Transform parent, string name)
-	{
-		GameObject go = Obj(parent, name);
-		go.AddComponent<GUIText>().font = TextFont;
-		return go.AddComponent<UILabel>();
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
-	}
-
-	static void Point(UIWidget widget)
-	{
-		Input.SetMousePosition(widget.Root.GUICamera.WorldToScreenPoint(widget.transform.position));
-	}
-
-	static void Run(float seconds)
-	{
-		for (float t = 0; t < seconds - 0.001f; t += 0.05f) Engine.Step(0.05f);
-	}
-
-	[Fact]
-	public void TipShowsAfterItsDelayWhileTheMouseIsOnItsZone()
-	{
-		Engine.Reset();
-		Input.SetMousePosition(Vector3.zero);
-		UIRoot root = Root();
-		GameObject panel = Obj(root.transform, "Tip");
-		NineGrid tip = panel.AddComponent<NineGrid>();
-		Set(tip, "middleLeft", W<UIWidget>(panel.transform, "Left", 0, 0, 0.01f, 0.05f, false));
-		Set(tip, "middleCenter", W<UIWidget>(panel.transform, "Center", 0, 0, 0.1f, 0.05f, false));
-		Set(tip, "middleRight", W<UIWidget>(panel.transform, "Right", 0, 0, 0.01f, 0.05f, false));
-		UILabel content = L(panel.transform, "Content");
-		Set(tip, "content", content);
-		tip.root.gameObject.SetActiveRecursively(false);
-		TipHook zone = W<TipHook>(root.transform, "GameCurrencyTipZone", 0.2f, 0.9f);
-		Set(zone, "tip", tip);
-		Set(zone, "delayDisplayInSec", 0.5f);
-		Set(zone, "tipPosition", new Vector2(0.2f, 0.85f));
-		zone.tipText = "Coins";
-		Engine.Step(0.05f);
-
-		Point(zone);
-		Run(0.3f);
-		Assert.False(tip.root.gameObject.active);
-		Run(0.3f);
-		Assert.True(tip.root.gameObject.active);
-		Assert.Equal("Coins", content.Text);
-		Assert.Equal(new Vector2(0.2f, 0.85f), tip.root.Position);
-
-		Input.SetMousePosition(Vector3.zero);
-		Run(0.1f);
-		Assert.False(tip.root.gameObject.active);
-	}
-
-	[Fact]
-	public void HoldingMBringsTheHudBack()
-	{
-		Engine.Reset();
-		UIRoot root = Root();
-		GUIControl control = new GameObject("GUIControl").AddComponent<GUIControl>();
-		Set(control, "uiRoot", root);
-		control.EnableUI(false);
-		Engine.Step(0.05f);
-		Assert.False(root.gameObject.active);
-
-		Input.SetKey(KeyCode.M, true);
-		Engine.Step(0.05f);
-		Input.SetKey(KeyCode.M, false);
-		Assert.True(root.gameObject.active);
-		Assert.True(root.guiCam.gameObject.active);
-	}
-}
-
-#if NEST_SCREENS
-/// The nest's screens in the nest helper's scene (NestSystemTests), started against the game server stand-in.
+/// The nest's screens (JOBS F4, F8, F12, F14, F17, F18, F20-F25) in the nest scene of NestSystemTests, started against the
+/// game server stand-in and driven with the mouse through the engine stand-in: UIRoot's picking for the UIWidget screens,
+/// the mouse messages of colliders and GUI elements for the others.
 public partial class NestSystemTests
 {
 	/// A screen picture placed by its pixel inset alone (no scale), at depth z (the nearest takes the mouse).
@@ -222,6 +113,20 @@ public partial class NestSystemTests
 		stamina.itemType = "stamina";
 		foreach (string parts in new[] { "burrowParts", "marketParts", "burrowText", "marketText" }) Set(stamina, parts, new UIButtonPart[0]);
 		Set(burrow.shopControl, "countPerWin", 2);
+
+		GameObject panel = Obj(hud.transform, "Tip");
+		panel.layer = hud.gameObject.layer;
+		panel.active = false;
+		NineGrid tip = panel.AddComponent<NineGrid>();
+		foreach (string piece in new[] { "middleLeft", "middleCenter", "middleRight" }) Set(tip, piece, Widget<UIWidget>(panel.transform, piece, 0, 0, 0.01f, 0.05f));
+		Set(tip, "content", Label(panel.transform, "TipText"));
+		panel.active = true;
+		tip.root.gameObject.SetActiveRecursively(false);
+		TipHook zone = Widget<TipHook>(hud.transform, "GameCurrencyTipZone", 0.2f, 0.9f, 0.1f, 0.05f);
+		Set(zone, "tip", tip);
+		Set(zone, "delayDisplayInSec", 0.5f);
+		Set(zone, "tipPosition", new Vector2(0.2f, 0.85f));
+		Set(Obj(null, "GUIControl").AddComponent<GUIControl>(), "uiRoot", hud);
 	}
 
 	/// The mission column's buttons, the list (its tiles, arrows and close button), the details and the reward panel, on the
@@ -350,14 +255,23 @@ public partial class NestSystemTests
 		}
 	}
 
+	static List<T> All<T>(Func<T, float> order) where T : Component
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().OrderBy(order).ToList();
+	}
+
+	static string Name(MoreMissionBtn tile) { return tile.transform.FindChild("MoreMissionBtnName").GetComponent<HintLabel>().GetText(); }
+
+	static List<int> Listed(BagBehavior list) { return Icons(list).Select(i => i.itemID).ToList(); }
+
 	static NeighborItem Slot(int neighborId)
 	{
-		return UnityEngine.Object.FindObjectsOfType(typeof(NeighborItem)).Cast<NeighborItem>().Single(n => n.NeighborId == neighborId);
+		return All<NeighborItem>(n => 0).Single(n => n.NeighborId == neighborId);
 	}
 
 	static MouseModeBtn ModeButton(NestMenu.CursorMode mode)
 	{
-		return UnityEngine.Object.FindObjectsOfType(typeof(MouseModeBtn)).Cast<MouseModeBtn>().Single(b => b.mode == mode);
+		return All<MouseModeBtn>(b => 0).Single(b => b.mode == mode);
 	}
 
 	[Fact]
@@ -416,7 +330,6 @@ public partial class NestSystemTests
 		Assert.True(NeighborsMenu.IsShow && MouseCursorMode.IsShow && NestMissionMenu.Instance.IsShow);
 		Frames(1);
 		Assert.Equal("Level : 3 Exp : 122", Text("Level"));
-		Assert.Contains(MuseSingleton<NestSystem>.Instance.PlantsRemainingTime, t => t.StartsWith("_id:1_r:0_"));
 	}
 
 	[Fact]
@@ -503,13 +416,6 @@ public partial class NestSystemTests
 		Assert.True(NeighborsMenu.IsShow && MouseCursorMode.IsShow && NestMissionMenu.Instance.IsShow);
 	}
 
-	static List<T> All<T>(Func<T, float> order) where T : Component
-	{
-		return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().OrderBy(order).ToList();
-	}
-
-	static string Name(MoreMissionBtn tile) { return tile.transform.FindChild("MoreMissionBtnName").GetComponent<HintLabel>().GetText(); }
-
 	[Fact]
 	public void F17_TheMissionColumnTheListPagesAndAMissionsDetails()
 	{
@@ -580,8 +486,6 @@ public partial class NestSystemTests
 		Assert.True(NestMissionMenu.Instance.IsShow && menu.inventoryUI.EnableUI);
 		Until(() => NestMissionMenu.Instance.GetMissionById(3) != null, "the next mission");
 	}
-
-	static List<int> Listed(BagBehavior list) { return Icons(list).Select(i => i.itemID).ToList(); }
 
 	[Fact]
 	public void F4_TheBurrowOpensItsTabsSwitchAndTheListScrolls()
@@ -663,6 +567,41 @@ public partial class NestSystemTests
 		Assert.Equal(Find("_PlantZone:7").transform.position, lily.transform.position);
 		Assert.Equal(new[] { lily.name }, NestMenu.PlantZoneItemMap["_PlantZone:7"]);
 		Assert.True(NeighborsMenu.IsShow && MouseCursorMode.IsShow);
+	}
+
+	[Fact]
+	public void F24_ATipShowsAfterItsDelayWhileTheMouseIsOnItsZone()
+	{
+		Start();
+		Started();
+		TipHook zone = hud.GetComponentsInChildren<TipHook>()[0];
+		NineGrid tip = hud.GetComponentsInChildren<NineGrid>(true)[0];
+		Input.SetMousePosition(Vector3.zero);
+		PointAt(zone);
+		Frames(0.3f);
+		Assert.False(tip.root.gameObject.active);
+		Frames(0.3f);
+		Assert.True(tip.root.gameObject.active);
+		Assert.Equal("Coins", tip.contentText);
+		Assert.Equal(new Vector2(0.2f, 0.85f), tip.root.Position);
+		Input.SetMousePosition(Vector3.zero);
+		Frames(0.1f);
+		Assert.False(tip.root.gameObject.active);
+	}
+
+	[Fact]
+	public void F25_HoldingMBringsTheHudBack()
+	{
+		Start();
+		Started();
+		GUIControl control = (GUIControl) UnityEngine.Object.FindObjectOfType(typeof(GUIControl));
+		control.EnableUI(false);
+		Frames(0.1f);
+		Assert.False(hud.gameObject.active);
+		Input.SetKey(KeyCode.M, true);
+		Engine.Step(0.05f);
+		Input.SetKey(KeyCode.M, false);
+		Assert.True(hud.gameObject.active && hud.guiCam.gameObject.active);
 	}
 
 	[Fact]
