@@ -1,26 +1,18 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static LevelBuilder;
 
 /// NPCs and bosses (D28-D35) in code-built levels.
 public class NpcTests
 {
-	/// A level manager at a difficulty, as the scene holds one, and a floor along z.
-	static LevelManager Level(Difficulty difficulty)
+	/// A level with Zappy at the entrance (z 0) on a long floor, at a difficulty.
+	static LevelManager Level(Difficulty difficulty = Difficulty.Medium)
 	{
-		Engine.Reset();
-		Support.UseBasePath("http://127.0.0.1:1/");
 		PrefsDB.GameDifficulty = difficulty;
-		GameObject go = new GameObject("LevelManager");
-		go.SetActive(false);
-		LevelManager manager = go.AddComponent<LevelManager>();
-		manager.level = new CreavuresLevel();
-		go.SetActive(true);
-		GameObject floor = new GameObject("floor");
-		floor.AddComponent<BoxCollider>().size = new Vector3(4, 1, 200);
-		floor.transform.position = new Vector3(0, -0.5f, 0);
-		return manager;
+		return LevelBuilder.Level(new Vector3(0, 0.5f, 0), Creavure.Zappy);
 	}
 
 	/// A clip of the given length carrying signals to the animation callback router at the given times.
@@ -60,36 +52,93 @@ public class NpcTests
 		GameObject effector = new GameObject("effector");
 		effector.transform.parent = go.transform;
 		effector.transform.localPosition = Vector3.zero;
-		effector.AddComponent<BoxCollider>().isTrigger = true;
+		BoxCollider reach = effector.AddComponent<BoxCollider>();
+		reach.isTrigger = true;
+		reach.size = new Vector3(1, 2, 2.4f);
 		Stunner stunner = effector.AddComponent<Stunner>();
 		stunner.controller = npc;
 		npc.effector = stunner;
+		GameObject hitBox = new GameObject("hit box");
+		hitBox.SetActive(false);
+		hitBox.transform.parent = go.transform;
+		hitBox.transform.localPosition = Vector3.zero;
+		BoxCollider body = hitBox.AddComponent<BoxCollider>();
+		body.isTrigger = true;
+		body.size = new Vector3(1, 2, 2.2f);
+		Set(hitBox.AddComponent<InterHitBox>(), "controller", npc);
+		hitBox.SetActive(true);
 		configure(npc);
 		go.SetActive(true);
 		return npc;
 	}
 
-	static void Run(float seconds)
+	static WaypointBehaviour Waypoint(float z)
 	{
-		for (float t = 0; t < seconds; t += 0.02f)
-			Engine.Step(0.02f);
+		WaypointBehaviour w = new GameObject("waypoint").AddComponent<WaypointBehaviour>();
+		w.transform.position = new Vector3(0, 0.6f, z);
+		return w;
+	}
+
+	static Vector3 At(PlayerCharacterControl c) { return c.characterController.transform.position; }
+
+	static string Name(ILogicStrategy s) { return s == null ? "null" : s.GetType().Name.Split('`')[0]; }
+
+	/// Runs frames until the condition holds (at most the given time), noting each logic strategy the NPC takes.
+	static void Until(Func<bool> done, float seconds, NuevoCharacterControl npc, List<string> seen)
+	{
+		for (int i = 0; i < (int) Math.Round(seconds / Frame) && !done(); i++)
+		{
+			Run(Frame);
+			string now = Name(npc.logicStrategy);
+			if (seen.Count == 0 || seen[seen.Count - 1] != now) seen.Add(now);
+		}
+		Assert.True(done(), string.Join(" ", seen));
 	}
 
 	[Fact]
-	public void D28_PatrolWalksItsWaypoints()
+	public void D28_PatrollerChasesAttacksRecoversGivesUpAndCowersWhenHit()
 	{
-		Level(Difficulty.Medium);
-		WaypointBehaviour a = new GameObject("a").AddComponent<WaypointBehaviour>();
-		a.transform.position = new Vector3(0, 0.6f, 0);
-		WaypointBehaviour b = new GameObject("b").AddComponent<WaypointBehaviour>();
-		b.transform.position = new Vector3(0, 0.6f, 6);
-		PatrolNPCControl npc = Npc<PatrolNPCControl>(new Vector3(0, 0.6f, 1), n => n.waypoints = new[] { a, b });
-		Run(0.1f);
-		Console.WriteLine(npc.logicStrategy + " " + npc.goal.Motion + " " + npc.position + " " + npc.movement);
-		Run(3f);
-		Console.WriteLine(npc.logicStrategy + " " + npc.goal.Motion + " " + npc.position + " " + npc.movement);
-		Run(3f);
-		Console.WriteLine(npc.logicStrategy + " " + npc.goal.Motion + " " + npc.position + " " + npc.movement);
+		Level();
+		UnityEngine.Random.seed = 1;
+		PatrolNPCControl npc = Npc<PatrolNPCControl>(new Vector3(0, 0.6f, 10), n =>
+		{
+			n.waypoints = new[] { Waypoint(9), Waypoint(13) };
+			n.doThink = true;
+			n.chaseZoneRadius = 5;
+			n.detectRadius = 1.2f;
+			SetCowerTime(n, 2);
+		}, Anim(AnimType.Attack, Clip("attack", 0.5f, WrapMode.Once)), Anim(AnimType.Cower, Clip("cower", 1, WrapMode.Loop)));
+		InterChaseVolume volume = Trigger<InterChaseVolume>("chase volume", new Vector3(0, 1, 12), new Vector3(2, 4, 12), v => Set(v, "patrolControls", new List<PatrolNPCControl> { npc }));
+		npc.chaseLimitVolume = volume;
+		Run(0.5f);
+		PlayerCharacterControl zappy = Active;
+		InterPlayer player = zappy.playerObject;
+		List<string> seen = new List<string>();
+		Assert.Equal(new Vector3(0, 0.6f, 13), npc.goal.Motion);
+		Assert.True(npc.position.z > 10.5f);
+
+		Hold(GameInput.Action.Right);
+		Until(() => npc.logicStrategy is ChaseLogicStrategy<PatrolNPCControl>, 3, npc, seen);
+		Hold(GameInput.Action.Right, false);
+		Hold(GameInput.Action.Left);
+		Until(() => npc.logicStrategy is PatrolLogicStrategy<PatrolNPCControl>, 3, npc, seen);
+		Hold(GameInput.Action.Left, false);
+		Hold(GameInput.Action.Right);
+		Until(() => npc.logicStrategy is ChaseLogicStrategy<PatrolNPCControl>, 3, npc, seen);
+		Hold(GameInput.Action.Right, false);
+		Until(() => player.Health < 1, 5, npc, seen);
+		Assert.Equal(0.5f, player.Health);
+		Until(() => npc.logicStrategy is AttackRecoveryStrategy<PatrolNPCControl>, 2, npc, seen);
+		Until(() => zappy.InState(MState.Grounded), 2, npc, seen);
+		Tap(GameInput.Action.Special);
+		Until(() => npc.logicStrategy is CowerLogicStrategy<NuevoNPCControl>, 1, npc, seen);
+		Hold(GameInput.Action.Left);
+		Run(1);
+		Hold(GameInput.Action.Left, false);
+		Until(() => npc.logicStrategy is PatrolLogicStrategy<PatrolNPCControl>, 15, npc, seen);
+		Assert.Equal(new[] { "PatrolLogicStrategy", "ChaseLogicStrategy", "PatrolLogicStrategy", "ChaseLogicStrategy", "AttackStrategy",
+			"AttackRecoveryStrategy", "HitLogicStrategy", "CowerLogicStrategy", "PatrolLogicStrategy" }, seen);
+		Assert.True(npc.effector.Active);
 	}
 
 	static NpcController Crawler<T>(Vector3 at, Action<T> configure) where T : MonoBehaviour

@@ -28,7 +28,7 @@ public class AttackStrategy<ContextT> : OperationalLogicStrategy<ContextT>
     {
         // Attack should stop the npc where it is
         context.goal.AllowedMovement = MovementMode.Idle;
-        context.animationStrategy = AttackAnimationStrategy<PatrolNPCControl>.Instance;
+        context.SetAnimationStrategy(AttackAnimationStrategy<PatrolNPCControl>.Instance, false, true);
     }
 	}
 	
