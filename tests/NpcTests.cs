@@ -212,4 +212,84 @@ public class NpcTests
 		Assert.IsType<PatrolLogicStrategy<PatrolNPCControl>>(npc.logicStrategy);
 		Assert.True(npc.effector.Active);
 	}
+
+	[Fact]
+	public void D32_SentryScansItsQuadrantsAndChasesAPlayerInItsLineOfSight()
+	{
+		Level();
+		SentryNPCControl sentry = Npc<SentryNPCControl>(new Vector3(0, 5, 10), n =>
+		{
+			n.activeQuadrants = new[] { true, false, true, false };
+			n.npcType.flySpeed = 3;
+		});
+		Run(0.5f);
+		InterPlayer player = Active.playerObject;
+		Assert.IsType<SentryScanStrategy>(sentry.logicStrategy);
+		Assert.Equal(LOSQuadrant.Quadrant2, sentry.currentQuadrant);
+		Run(2.4f);
+		Assert.Equal(LOSQuadrant.Quadrant2, sentry.currentQuadrant);
+		Assert.IsType<SentryScanStrategy>(sentry.logicStrategy);
+		Run(0.3f);
+		Assert.Equal(LOSQuadrant.Quadrant4, sentry.currentQuadrant);
+		Assert.IsType<SentryScanStrategy>(sentry.logicStrategy);
+		Run(0.6f);
+		Assert.IsType<SentryChaseStrategy>(sentry.logicStrategy);
+		Assert.Same(player, sentry.TargetPlayer);
+		Run(1);
+		Assert.True(Vector3.Distance(sentry.position, player.position) < 8, sentry.position + " " + player.position);
+	}
+
+	/// A camper-like NPC woken by an activation region around it.
+	static T Camper<T>(float z) where T : CamperControl
+	{
+		ActivationManager manager = new GameObject("activation").AddComponent<ActivationManager>();
+		T npc = Npc<T>(new Vector3(0, 0.6f, z), n => n.activation = manager, Anim(AnimType.Attack, Clip("attack", 1, WrapMode.Loop)),
+			Anim(AnimType.Idle, Clip("idle", 1, WrapMode.Loop)));
+		manager.control = npc;
+		Trigger<ActivationRegion>("activation region", new Vector3(0, 1, z), new Vector3(2, 4, 6), r => r.manager = manager);
+		return npc;
+	}
+
+	[Fact]
+	public void D30_CamperWakesWhileAPlayerIsInItsRegionAndTheGrabberGrabsThrowsAndReleases()
+	{
+		Level();
+		CamperControl camper = Camper<CamperControl>(5);
+		GrabberNPCControl grabber = Camper<GrabberNPCControl>(-12);
+		Run(0.5f);
+		PlayerCharacterControl zappy = Active;
+		InterPlayer player = zappy.playerObject;
+		Assert.IsType<CamperWaitStrategy<CamperControl>>(camper.logicStrategy);
+		Assert.False(camper.effector.Active);
+
+		Hold(GameInput.Action.Right);
+		Run(0.8f);
+		Hold(GameInput.Action.Right, false);
+		Run(0.4f);
+		Assert.Contains(player, camper.activation.players);
+		Assert.IsType<CamperAttackStrategy<CamperControl>>(camper.logicStrategy);
+		Assert.True(camper.effector.Active);
+		Hold(GameInput.Action.Left);
+		Run(0.8f);
+		Hold(GameInput.Action.Left, false);
+		Run(0.4f);
+		Assert.Empty(camper.activation.players);
+		Assert.IsType<CamperWaitStrategy<CamperControl>>(camper.logicStrategy);
+		Assert.False(camper.effector.Active);
+
+		grabber.Grab(player, 1);
+		Assert.IsType<GrabbedLogicStrategy<PlayerCharacterControl>>(zappy.logicStrategy);
+		Assert.Same(grabber.transform, zappy.characterController.transform.parent);
+		Assert.True(player.stateManager.IsStateActive(CState.Stunned));
+		grabber.transform.position += new Vector3(0, 0, 2);
+		Run(0.1f);
+		Assert.Equal(-10f, At(zappy).z, 1);
+		grabber.ThrowGrabbedPlayer();
+		Assert.Equal(0.5f, player.Health);
+		Assert.Null(zappy.characterController.transform.parent);
+		Assert.Same(player.graphicsObject.transform, zappy.transform.parent);
+		Assert.Null(grabber.grabbedPlayer);
+		Assert.Same(zappy.fallStrategy, zappy.logicStrategy);
+		Assert.IsType<CamperWaitStrategy<CamperControl>>(grabber.logicStrategy);
+	}
 }

@@ -30,7 +30,7 @@ public class GrabberNPCControl : CamperControl
 		
 		PlayerCharacterControl playerControl = grabbedPlayer.CurrentControl;
 		
-		playerControl.parent = playerControl.graphicsObject.cachedTransform;
+		playerControl.parent = grabbedPlayer.graphicsObject.cachedTransform;
 		playerControl.characterController.transform.parent = null;
 		playerControl.logicStrategy = playerControl.fallStrategy;// Free!
 		grabbedPlayer = null;
