@@ -72,10 +72,11 @@ public class NpcTests
 		return npc;
 	}
 
-	static WaypointBehaviour Waypoint(float z)
+	static WaypointBehaviour Waypoint(float z, float y = 0.6f, MovementMode mode = MovementMode.Walk)
 	{
 		WaypointBehaviour w = new GameObject("waypoint").AddComponent<WaypointBehaviour>();
-		w.transform.position = new Vector3(0, 0.6f, z);
+		w.transform.position = new Vector3(0, y, z);
+		w.mode = mode;
 		return w;
 	}
 
@@ -291,5 +292,49 @@ public class NpcTests
 		Assert.Null(grabber.grabbedPlayer);
 		Assert.Same(zappy.fallStrategy, zappy.logicStrategy);
 		Assert.IsType<CamperWaitStrategy<CamperControl>>(grabber.logicStrategy);
+	}
+
+	[Fact]
+	public void D31_SpiderDropsOnAPlayerGrabsAndLiftsItThenThrowsItAndClimbsBack()
+	{
+		Level();
+		ActivationManager manager = new GameObject("activation").AddComponent<ActivationManager>();
+		SpiderControl spider = Npc<SpiderControl>(new Vector3(0, 5, 4), n =>
+		{
+			n.waypoints = new[] { Waypoint(4, 5, MovementMode.Fly) };
+			n.npcType.flySpeed = 1;
+			n.activation = manager;
+			n.dropLine = new GameObject("line").AddComponent<LineRenderer>();
+			n.dropLine.transform.parent = n.transform;
+		});
+		spider.effector.damage = -1;
+		manager.control = spider;
+		Trigger<ActivationRegion>("activation region", new Vector3(0, 1, 4), new Vector3(2, 2, 2), r => r.manager = manager);
+		Run(0.5f);
+		PlayerCharacterControl zappy = Active;
+		InterPlayer player = zappy.playerObject;
+		Assert.IsType<SpiderPatrolStrategy>(spider.logicStrategy);
+
+		List<string> seen = new List<string>();
+		Hold(GameInput.Action.Right);
+		Run(0.7f);
+		Hold(GameInput.Action.Right, false);
+		Until(() => spider.logicStrategy is SpiderRetreatStrategy, 3, spider, seen);
+		Assert.Equal(new[] { "SpiderAttackStrategy", "SpiderRetreatStrategy" }, seen);
+		Assert.True(spider.position.y < 2.5f && spider.dropLine.enabled);
+		float floor = At(zappy).y;
+		spider.Grab(player, 1);
+		Run(0.5f);
+		Assert.True(At(zappy).y > floor + 0.8f);
+		Assert.Same(spider.transform, zappy.characterController.transform.parent);
+		Assert.Equal(1f, player.Health);
+		Run(0.6f);
+		Assert.Equal(0.5f, player.Health);
+		Assert.Null(zappy.characterController.transform.parent);
+		Assert.False(player.stateManager.IsStateActive(CState.Stunned));
+		Until(() => spider.logicStrategy is SpiderPatrolStrategy, 3, spider, seen);
+		Run(1);
+		Assert.True(spider.position.y > 4.2f);
+		Assert.False(spider.dropLine.enabled);
 	}
 }
