@@ -337,4 +337,73 @@ public class NpcTests
 		Assert.True(spider.position.y > 4.2f);
 		Assert.False(spider.dropLine.enabled);
 	}
+
+	[Fact]
+	public void D29_BirdRetreatsToItsRallyPointBatAndBugCowerAtOnceDragonflyAlwaysWorksRandomPatrollerWanders()
+	{
+		Level(Difficulty.Hard);
+		Camera.main.gameObject.AddComponent<WRAP_CameraActiveRegion>();
+		RallyPointBehaviour rally = new GameObject("rally").AddComponent<RallyPointBehaviour>();
+		rally.transform.position = new Vector3(0, 6, 16);
+		rally.mode = MovementMode.Fly;
+		BirdNPCControl bird = Npc<BirdNPCControl>(new Vector3(0, 3, 10), n =>
+		{
+			n.waypoints = new[] { Waypoint(8, 3, MovementMode.Fly), Waypoint(12, 3, MovementMode.Fly) };
+			n.npcType.flySpeed = 3;
+			n.rallyPoint = rally;
+			SetCowerTime(n, 1);
+		});
+		Action<BatNPCController> smoke = b =>
+		{
+			b.constantSmoke = new GameObject("smoke").AddComponent<ParticleEmitter>();
+			b.poof = new GameObject("poof").AddComponent<ParticleEmitter>();
+			b.reform = new GameObject("reform").AddComponent<ParticleEmitter>();
+			b.poof.emit = b.reform.emit = false;
+			b.poofEmission = b.reformEmission = 5;
+			b.waypoints = new[] { Waypoint(-6) };
+			SetCowerTime(b, 1);
+		};
+		BatNPCController bat = Npc<BatNPCController>(new Vector3(0, 0.6f, -6), smoke);
+		bat.hitBox = bat.GetComponentInChildren<InterHitBox>();
+		BugCloudController bug = Npc<BugCloudController>(new Vector3(0, 0.6f, -9), b => { b.waypoints = new[] { Waypoint(-9) }; SetCowerTime(b, 1); });
+		DragonflyController dragonfly = Npc<DragonflyController>(new Vector3(0, 0.6f, 150), d => d.waypoints = new[] { Waypoint(150) });
+		PatrolNPCControl faraway = Npc<PatrolNPCControl>(new Vector3(0, 0.6f, 153), d => d.waypoints = new[] { Waypoint(153) });
+		RandomPatrolNPCControl wanderer = Npc<RandomPatrolNPCControl>(new Vector3(0, 4, -20), r => { r.randomTravelRadius = 3; r.npcType.flySpeed = 2; });
+		Run(0.5f);
+
+		bird.WasAttacked(null);
+		bat.WasAttacked(null);
+		bug.WasAttacked(null);
+		Assert.IsType<BirdRetreatStrategy>(bird.logicStrategy);
+		Assert.Equal(rally.ScenePoint, bird.goal.Motion);
+		Assert.False(bird.effector.Active);
+		Assert.IsType<BatCowerStrategy>(bat.logicStrategy);
+		Assert.False(bat.skinnedMesh.enabled);
+		Assert.False(bat.hitBox.gameObject.active);
+		Assert.Equal(5, bat.poof.particleCount);
+		Assert.IsType<BugCowerStrategy>(bug.logicStrategy);
+		Run(1.2f);
+		Assert.IsType<PatrolLogicStrategy<PatrolNPCControl>>(bat.logicStrategy);
+		Assert.True(bat.skinnedMesh.enabled && bat.hitBox.gameObject.active);
+		Assert.True(bat.reform.particleCount > 0);
+		Assert.IsType<PatrolLogicStrategy<PatrolNPCControl>>(bug.logicStrategy);
+		Until(() => bird.isRallying, 5, bird, new List<string>());
+		Assert.True(Vector3.Distance(bird.position, rally.ScenePoint) < 1);
+		Run(1.1f);
+		Assert.IsType<PatrolLogicStrategy<PatrolNPCControl>>(bird.logicStrategy);
+		Assert.True(bird.effector.Active);
+
+		Assert.True(dragonfly.IsOperational);
+		Assert.False(faraway.IsOperational);
+
+		HashSet<Vector3> goals = new HashSet<Vector3>();
+		for (int i = 0; i < 100; i++)
+		{
+			Run(0.1f);
+			goals.Add(wanderer.goal.Motion);
+			Assert.True(Vector3.Distance(wanderer.goal.Motion, wanderer.initialPosition) <= 3);
+			Assert.True(Vector3.Distance(wanderer.position, wanderer.initialPosition) <= 4);
+		}
+		Assert.True(goals.Count > 2);
+	}
 }
