@@ -406,4 +406,105 @@ public class NpcTests
 		}
 		Assert.True(goals.Count > 2);
 	}
+
+	/// A boss at a place, with its animations and a sound source for each of the named fields; configure runs before it wakes.
+	static T Boss<T>(Vector3 at, Action<T> configure, string[] sounds, params CreavureAnimation[] animations) where T : BossCharacterControl
+	{
+		GameObject go = new GameObject(typeof(T).Name);
+		go.SetActive(false);
+		go.transform.position = at;
+		go.AddComponent<Animation>();
+		Set(go.AddComponent<CharacterAnimationManager>(), "animations", animations);
+		go.AddComponent<AnimationCallbackRouter>();
+		T boss = go.AddComponent<T>();
+		foreach (string sound in sounds)
+		{
+			GameObject source = new GameObject(sound);
+			source.transform.parent = go.transform;
+			AudioSource audio = source.AddComponent<AudioSource>();
+			audio.clip = new AudioClip(sound, 1);
+			typeof(T).GetField(sound).SetValue(boss, audio);
+		}
+		configure(boss);
+		go.SetActive(true);
+		return boss;
+	}
+
+	/// A projectile as the scene holds it where the boss spawns it: a body held still until thrown.
+	static GameObject Projectile(string name, Transform parent, Vector3 at)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		go.transform.position = at;
+		go.AddComponent<Rigidbody>().isKinematic = true;
+		return go;
+	}
+
+	static List<Rigidbody> Thrown(string name)
+	{
+		List<Rigidbody> found = new List<Rigidbody>();
+		foreach (Rigidbody r in UnityEngine.Object.FindObjectsOfType(typeof(Rigidbody)))
+			if (r.name == name + "(Clone)") found.Add(r);
+		return found;
+	}
+
+	[Fact]
+	public void D34_TroutPicksAttacksWhileAPlayerIsInItsTriggerThrowsOnItsSignalsAndTurnsSadWhenFinished()
+	{
+		Level();
+		TroutCharacterControl trout = Boss<TroutCharacterControl>(new Vector3(0, 3, 20), t =>
+		{
+			t.idleTimeLowerBound = t.idleTimeUpperBound = 0.5f;
+			t.rockLobCount = 2;
+			t.waterShotCount = 2;
+			t.lobProperties.prefab = Projectile("lob", t.transform, new Vector3(0, 5, 19));
+			t.lobProperties.travelTime = 1;
+			t.throwProperties.prefab = Projectile("rock", t.transform, new Vector3(0, 5, 19));
+			t.throwProperties.travelTime = 0.5f;
+			t.waterProjectile.prefab = Projectile("water", t.transform, new Vector3(0, 4, 18));
+			t.waterProjectile.prefab.GetComponent<Rigidbody>().isKinematic = false;
+			t.waterProjectile.travelTime = 0.5f;
+		}, new[] { "roar", "cry", "grab", "rockThrow", "drink", "spit" },
+			Anim(AnimType.Idle, Clip("idle", 1, WrapMode.Loop)),
+			Anim(AnimType.GTRockLob, Clip("lob", 1, WrapMode.Loop, (0.3f, "BOSS_TROUT_LOB_GRAB"), (0.6f, "BOSS_TROUT_LOB_THROW"), (0.9f, "BOSS_TROUT_LOB_DONE"))),
+			Anim(AnimType.GTRockThrow, Clip("throw", 1, WrapMode.Once, (0.3f, "BOSS_TROUT_THROW_GRAB"), (0.6f, "BOSS_TROUT_THROW_THROW"), (0.9f, "BOSS_TROUT_THROW_DONE"))),
+			Anim(AnimType.GTDrinkSequence, Clip("drink", 0.5f, WrapMode.Once, (0.4f, "BOSS_TROUT_DRINK_DONE"))),
+			Anim(AnimType.GTWaterShoot, Clip("shoot", 0.3f, WrapMode.Once, (0.1f, "BOSS_TROUT_WSHOT_FIRE"), (0.25f, "BOSS_TROUT_WSHOT_DONE"))),
+			Anim(AnimType.GTShootReset, Clip("stand", 0.3f, WrapMode.Once, (0.25f, "BOSS_TROUT_STAND_DONE"))),
+			Anim(AnimType.Sad, Clip("sad", 1, WrapMode.Loop)));
+		TroutAttackTrigger trigger = Trigger<TroutAttackTrigger>("attack zone", new Vector3(0, 1, 0), new Vector3(2, 4, 10), a =>
+		{
+			a.trout = trout;
+			a.attacks = new[] { new TroutAttackTrigger.AttackDescriptor { attack = TroutCharacterControl.AttackType.RockLob, probability = 1 } };
+		});
+		Trigger<FinishBossTrigger>("finish", new Vector3(0, 1, 8), new Vector3(2, 4, 2), f => f.boss = trout);
+		List<string> seen = new List<string>();
+		Run(0.3f);
+		Vector3 target = At(Active) + new Vector3(0, 0.75f, 0);
+		Assert.IsType<TroutIdleStrategy>(trout.logicStrategy);
+		Assert.Same(RockLobStrategy.Instance, trout.NextAction);
+
+		Until(() => Thrown("lob").Count == 1 && !Thrown("lob")[0].isKinematic, 3, trout, seen);
+		Assert.Equal(new[] { "TroutIdleStrategy", "RockLobStrategy" }, seen);
+		Rigidbody lob = Thrown("lob")[0];
+		Assert.Null(lob.transform.parent);
+		Run(1);
+		Assert.True(Vector3.Distance(target, lob.position) < 0.5f, lob.position + " " + target);
+		trigger.attacks[0].attack = TroutCharacterControl.AttackType.RockThrow;
+		Until(() => Thrown("rock").Count == 1 && !Thrown("rock")[0].isKinematic, 3, trout, seen);
+		Assert.Equal(2, Thrown("lob").Count);
+		Assert.Equal(new[] { "TroutIdleStrategy", "RockLobStrategy", "RockThrowStrategy" }, seen);
+		trigger.attacks[0].attack = TroutCharacterControl.AttackType.WaterSpit;
+		Until(() => trout.logicStrategy is WaterCannonStrategy, 3, trout, seen);
+		Until(() => trout.numTimesPerformed.waterShoot == 2, 3, trout, seen);
+		Assert.Equal(2, Thrown("water").Count);
+
+		Hold(GameInput.Action.Right);
+		Until(() => trout.BossFinished, 3, trout, seen);
+		Hold(GameInput.Action.Right, false);
+		Run(0.1f);
+		Assert.IsType<TroutSadStrategy>(trout.logicStrategy);
+		Assert.True(trout.animations.IsAnimationPlaying(AnimType.Sad));
+		Assert.True(trout.cry.isPlaying);
+	}
 }
