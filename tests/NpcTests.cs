@@ -12,6 +12,7 @@ public class NpcTests
 	static LevelManager Level(Difficulty difficulty = Difficulty.Medium)
 	{
 		PrefsDB.GameDifficulty = difficulty;
+		UnityEngine.Random.seed = 1;
 		return LevelBuilder.Level(new Vector3(0, 0.5f, 0), Creavure.Zappy);
 	}
 
@@ -100,7 +101,6 @@ public class NpcTests
 	public void D28_PatrollerChasesAttacksRecoversGivesUpAndCowersWhenHit()
 	{
 		Level();
-		UnityEngine.Random.seed = 1;
 		PatrolNPCControl npc = Npc<PatrolNPCControl>(new Vector3(0, 0.6f, 10), n =>
 		{
 			n.waypoints = new[] { Waypoint(9), Waypoint(13) };
@@ -506,5 +506,100 @@ public class NpcTests
 		Assert.IsType<TroutSadStrategy>(trout.logicStrategy);
 		Assert.True(trout.animations.IsAnimationPlaying(AnimType.Sad));
 		Assert.True(trout.cry.isPlaying);
+	}
+
+	[Fact]
+	public void D35_FalconSummonsMinionsThatRetreatWhenHitThenSmashesWithItsHurricaneAndCallsLightning()
+	{
+		PrefsDB.GameDifficulty = Difficulty.Hard;
+		UnityEngine.Random.seed = 1;
+		LevelBuilder.Level(new Vector3(0, 0.5f, 0), Creavure.Bitey, Creavure.Zappy);
+		new GameObject("fade").AddComponent<FullscreenFade>();
+		RallyPointBehaviour rally = new GameObject("rally").AddComponent<RallyPointBehaviour>();
+		rally.transform.position = new Vector3(0, 8, 22);
+		rally.mode = MovementMode.Fly;
+		FalconCharacterControl falcon = null;
+		MinionBirdControl[] minions = new MinionBirdControl[2];
+		for (int i = 0; i < 2; i++)
+			minions[i] = Npc<MinionBirdControl>(new Vector3(0, 6, 18 + i), m =>
+			{
+				m.waypoints = new[] { Waypoint(18, 6, MovementMode.Fly) };
+				m.npcType.flySpeed = 4;
+				m.rallyPoint = rally;
+				SetCowerTime(m, 1);
+			}, Anim(AnimType.Fly, Clip("fly", 1, WrapMode.Loop)));
+		falcon = Boss<FalconCharacterControl>(new Vector3(0, 8, 25), f =>
+		{
+			f.idleTimeLowerBound = f.idleTimeUpperBound = 0.5f;
+			f.minions = minions;
+			f.HurricaneForce = 4;
+			f.lightning = new GameObject("bolt").AddComponent<LightningBurst>();
+			f.lightning.defaultTarget = new GameObject("ground").transform;
+			f.lightning.transform.position = new Vector3(0, 10, 25);
+			f.lightning.defaultTarget.position = new Vector3(0, 0, 25);
+			f.lightning.gameObject.SetActive(false);
+			f.lightningCharge = new GameObject("charge").AddComponent<ChainLightningManager>();
+			f.lightningCharge.lightning = new LightningBurst[0];
+			f.preLightning = new GameObject("pre").AddComponent<ParticleEmitter>();
+			f.windGust = new GameObject("gust").AddComponent<GustingParticles>();
+			Set(f.windGust, "particles", f.windGust.gameObject.AddComponent<ParticleAnimator>());
+		}, new[] { "caw", "hurricane", "zap", "summon" },
+			Anim(AnimType.FESonicCaw, Clip("caw", 0.5f, WrapMode.Once)),
+			Anim(AnimType.FEScan, Clip("scan", 1, WrapMode.Loop)),
+			Anim(AnimType.FESummoning, Clip("summon", 1, WrapMode.Once, (0.4f, "BOSS_FALCON_SPAWN"), (0.9f, "BOSS_FALCON_SPAWN_DONE"))),
+			Anim(AnimType.FEHurricaneSmash, Clip("smash", 1, WrapMode.Once, (0.2f, "BOSS_FALCON_SMASH"), (0.9f, "BOSS_FALCON_SMASH_DONE"))),
+			Anim(AnimType.FELightningMissile, Clip("strike", 1, WrapMode.Once, (0.3f, "BOSS_FALCON_SUMMON"), (0.9f, "BOSS_FALCON_SUMMON_DONE"))));
+		foreach (MinionBirdControl m in minions)
+		{
+			m.falconElm = falcon;
+			m.gameObject.SetActiveRecursively(false);
+		}
+		Trigger<FalconAttackTrigger>("attack zone", new Vector3(0, 1, 0), new Vector3(2, 4, 10), a =>
+		{
+			a.falconElm = falcon;
+			a.attacks = new[]
+			{
+				new FalconCharacterControl.FalconElmAttack { type = FalconCharacterControl.AttackType.SummonMinions, delay = 0.5f, argument = 2 },
+				new FalconCharacterControl.FalconElmAttack { type = FalconCharacterControl.AttackType.HurricaneSmash, delay = 0.5f, argument = 1 },
+				new FalconCharacterControl.FalconElmAttack { type = FalconCharacterControl.AttackType.LightningStrike, delay = 0.5f, argument = 1 }
+			};
+		});
+		List<string> seen = new List<string>();
+		Run(0.3f);
+		PlayerCharacterControl bitey = Active;
+		Assert.IsType<FalconIdleStrategy>(falcon.logicStrategy);
+		Assert.True(falcon.caw.isPlaying);
+
+		Until(() => minions[1].gameObject.active, 2, falcon, seen);
+		Run(0.1f);
+		foreach (MinionBirdControl m in minions)
+		{
+			Assert.IsType<ChaseLogicStrategy<PatrolNPCControl>>(m.logicStrategy);
+			Assert.Same(bitey.playerObject, m.TargetPlayer);
+		}
+		Run(1);
+		Assert.IsType<MinionStrategy>(falcon.logicStrategy);
+		foreach (MinionBirdControl m in minions) m.WasAttacked(null);
+		Assert.IsType<MinionRetreatStrategy>(minions[0].logicStrategy);
+		Until(() => !minions[0].gameObject.active && !minions[1].gameObject.active, 5, falcon, seen);
+		Assert.Equal(new[] { "FalconIdleStrategy", "MinionStrategy", "FalconIdleStrategy" }, seen);
+
+		Until(() => falcon.timers[HurricaneSmashStrategy.FALCON_GUST_TIMER].Running, 2, falcon, seen);
+		Hold(GameInput.Action.Jump);
+		Run(0.3f);
+		Hold(GameInput.Action.Jump, false);
+		Assert.Equal(falcon.WindDirection * falcon.HurricaneForce, bitey.horizontalVelocity);
+		Assert.Equal(0f, LevelManager.Instance.InactivePlayer.CurrentControl.horizontalVelocity);
+		Until(() => falcon.logicStrategy is LightningStrategy, 3, falcon, seen);
+		Assert.Equal(new[] { "FalconIdleStrategy", "MinionStrategy", "FalconIdleStrategy", "HurricaneSmashStrategy", "FalconIdleStrategy", "LightningStrategy" }, seen);
+		float z = At(bitey).z;
+		Until(() => falcon.lightning.gameObject.active, 1, falcon, seen);
+		Assert.Equal(z, falcon.lightning.transform.position.z, 3);
+		Assert.Equal(z, falcon.lightning.defaultTarget.position.z, 3);
+		Assert.True(falcon.zap.isPlaying);
+		Until(() => falcon.logicStrategy is FalconIdleStrategy, 1, falcon, seen);
+		Assert.False(falcon.lightningCharge.enabled);
+		Run(1);
+		Assert.False(falcon.lightning.gameObject.active);
 	}
 }
