@@ -214,6 +214,30 @@ public class NpcTests
 		Assert.True(npc.effector.Active);
 	}
 
+	[Theory]
+	[InlineData(0f, "ChaseLogicStrategy")]
+	[InlineData(1f, "PatrolLogicStrategy")]
+	public void RecoveryRunsBesideTheTargetThenChasesAgainOnlyWhileTheTargetIsWithinTheChaseLimit(float chaseLimit, string next)
+	{
+		Level();
+		PatrolNPCControl npc = Npc<PatrolNPCControl>(new Vector3(0, 0.6f, 4), n =>
+		{
+			n.waypoints = new[] { Waypoint(4) };
+			n.detectRadius = 1.2f;
+			n.chaseLimit = chaseLimit;
+		});
+		Run(0.5f);
+		npc.TargetPlayer = Active.playerObject;
+		npc.logicStrategy = npc.attackRecoveryStrategy;
+		Assert.Equal(1.5f, npc.goal.Motion.z - At(Active).z, 3);
+		Assert.False(npc.effector.enabled);
+		List<string> seen = new List<string>();
+		Until(() => seen.Count > 1, 3, npc, seen);
+		Assert.Equal(new[] { "AttackRecoveryStrategy", next }, seen);
+		Assert.Equal(chaseLimit == 0, npc.TargetPlayer != null);
+		Assert.True(npc.effector.enabled);
+	}
+
 	[Fact]
 	public void D32_SentryScansItsQuadrantsAndChasesAPlayerInItsLineOfSight()
 	{

@@ -40,8 +40,8 @@ public class AttackRecoveryStrategy<ContextT> : ChaseLogicStrategy<ContextT>
 
 	public override void Exit(ContextT context)
 	{
-		// Exit assumes a target is still set; RecoveryCheckChase clears it only after it is read
-		// here.
+		// Exit assumes a target is still set; the chase's Exit clears it when the NPC goes back to
+		// its initial logic.
 		context.TargetPlayer.RemoveFromDangerSet(context as NuevoNPCControl);
 		
 		context.effector.enabled = true;
@@ -135,7 +135,6 @@ public class AttackRecoveryStrategy<ContextT> : ChaseLogicStrategy<ContextT>
 		else
 		{
 			Debug.Log("Set target player = null and return to patrol");
-			context.TargetPlayer = null;
 			context.logicStrategy = context.initialLogic;
 		}
 	}
