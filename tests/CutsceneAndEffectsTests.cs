@@ -37,4 +37,34 @@ public class CutsceneAndEffectsTests
 		Assert.False(arc);
 		Assert.Empty(batch.GetComponent<MeshFilter>().mesh.vertices);
 	}
+
+	[Fact]
+	public void PitcherPlantClipPicksTheShapeItsMeshBlendsToward()
+	{
+		Engine.Reset();
+		Mesh closed = new Mesh();
+		closed.vertices = new[] { new Vector3(0, 0, 0), new Vector3(0, 1, 0), new Vector3(0, 0, 1) };
+		closed.triangles = new[] { 0, 1, 2 };
+		closed.RecalculateNormals();
+		Mesh open = new Mesh();
+		open.vertices = new[] { new Vector3(0, 0, 0), new Vector3(0, 3, 0), new Vector3(0, 0, 3) };
+		open.triangles = new[] { 0, 1, 2 };
+		open.RecalculateNormals();
+		GameObject pitcher = new GameObject("pitcher");
+		pitcher.SetActive(false);
+		BlendTargetAnimator blender = pitcher.AddComponent<BlendTargetAnimator>();
+		typeof(BlendTargetAnimator).GetField("shapes", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+			.SetValue(blender, new[] { new BlendTarget(closed), new BlendTarget(open) });
+		WRAP_PitcherPlant plant = pitcher.AddComponent<WRAP_PitcherPlant>();
+		AnimationClip snap = new AnimationClip("PitcherSnap", 1f);
+		snap.AddEvent(new AnimationEvent { time = 0.25f, functionName = "SetBlendTarget", floatParameter = 1 });
+		pitcher.AddComponent<Animation>().clip = snap;
+		pitcher.SetActive(true);
+
+		plant.alpha = 0.5f; // the clip's alpha curve
+		Engine.Step(0.1f);
+		Assert.Equal(new Vector3(0, 1, 0), pitcher.GetComponent<MeshFilter>().sharedMesh.vertices[1]);
+		Engine.Step(0.2f);
+		Assert.Equal(new Vector3(0, 2, 0), pitcher.GetComponent<MeshFilter>().sharedMesh.vertices[1]);
+	}
 }
