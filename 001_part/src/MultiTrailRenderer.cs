@@ -9,7 +9,7 @@ using System.Collections.Generic;
 public class MultiTrailRenderer : MonoBehaviour {
 	public string identifier;
 	
-	[System.NonSerialized] public List<TrailBuilder> trails = new List<TrailBuilder>();
+	[System.NonSerialized] internal List<TrailBuilder> trails = new List<TrailBuilder>();
 	
 	protected void LateUpdate() {
 		Vector3 view = Camera.main != null ? Camera.main.transform.forward : Vector3.right;

@@ -14,8 +14,8 @@ public class TrailBuilder : MonoBehaviour {
 	
 	[System.NonSerialized] public List<TrailSample> samples = new List<TrailSample>();
 	[System.NonSerialized] public bool meshOutOfDate = true;
-	[System.NonSerialized] public Vector3[] vertices = new Vector3[0];
-	[System.NonSerialized] public Vector2[] uvs = new Vector2[0];
+	[System.NonSerialized] internal Vector3[] vertices = new Vector3[0];
+	[System.NonSerialized] internal Vector2[] uvs = new Vector2[0];
 	
 	private MultiTrailRenderer trailRenderer;
 	
@@ -55,7 +55,7 @@ public class TrailBuilder : MonoBehaviour {
 	/// <summary>
 	/// Two vertices a sample, either side of the trail across the view direction.
 	/// </summary>
-	public void BuildMesh(Vector3 viewDirection) {
+	internal void BuildMesh(Vector3 viewDirection) {
 		int n = samples.Count;
 		vertices = new Vector3[2 * n];
 		uvs = new Vector2[2 * n];
