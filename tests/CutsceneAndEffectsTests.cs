@@ -41,6 +41,21 @@ public class CutsceneAndEffectsTests
 	}
 
 	[Fact]
+	public void FullscreenFadeFadesFromBlackOverItsTimeAsTheCameraRenders()
+	{
+		Engine.Reset();
+		GameObject cam = new GameObject("Camera");
+		cam.AddComponent<Camera>();
+		FullscreenFade fade = cam.AddComponent<FullscreenFade>();
+		fade.fadeShader = Shader.Find("Fade");
+		fade.FadeFrom(Color.black, 1f);
+		Run(0.5f);
+		Assert.InRange(fade.fadeMaterial.color.a, 0.4f, 0.6f);
+		Run(0.6f);
+		Assert.Equal(0f, fade.fadeMaterial.color.a);
+	}
+
+	[Fact]
 	public void PitcherPlantClipPicksTheShapeItsMeshBlendsToward()
 	{
 		Engine.Reset();

@@ -41,8 +41,8 @@ namespace UnityEngine
 		/// The old name of main.
 		public static Camera mainCamera { get { return main; } }
 
-		/// The camera rendering at the moment: nothing is ever rendered, so none.
-		public static Camera current { get { return null; } }
+		/// The camera whose render callbacks the frame loop is sending, else none.
+		public static Camera current { get; internal set; }
 
 		internal static List<Camera> Enabled()
 		{
