@@ -8,10 +8,9 @@ public class SnapRegion : InterObject
 	protected override void Enter(InterObject inter)
 	{
 		InterPlayer player = inter as InterPlayer;
-		// Snaps only players who are falling and not already in another snap region, so overlapping
-		// regions do not snap twice (the player may already list this one, whichever side hears the
-		// enter first).
-		if(player != null && player.CurrentControl.InState(MState.Fall) && (player.GetInteractingWith<SnapRegion>() ?? this) == this)
+		// Snaps only players who are falling and not already in a snap region, so overlapping
+		// regions do not snap twice.
+		if(player != null && player.CurrentControl.InState(MState.Fall) && !player.IsInteractingWith<SnapRegion>())
 		{
 			// Damps both velocity components before moving the controller onto the target.
 			// Example: 0.3 leaves 30 percent.

@@ -182,8 +182,10 @@ namespace UnityEngine
 		static void Send(Contact p, string phase)
 		{
 			string message = (p.trigger ? "OnTrigger" : "OnCollision") + phase;
-			Deliver(p.a, p.b, message, p.trigger);
-			Deliver(p.b, p.a, message, p.trigger);
+			// The trigger's own object hears first.
+			bool triggerFirst = p.trigger && p.b.isTrigger && !p.a.isTrigger;
+			Deliver(triggerFirst ? p.b : p.a, triggerFirst ? p.a : p.b, message, p.trigger);
+			Deliver(triggerFirst ? p.a : p.b, triggerFirst ? p.b : p.a, message, p.trigger);
 		}
 
 		static void Deliver(Collider self, Collider other, string message, bool trigger)
