@@ -215,7 +215,7 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool received = Deliver(methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
+			if (!received && options == SendMessageOptions.RequireReceiver && activeInHierarchy)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
@@ -250,10 +250,12 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		/// Calls the method of that name, public or not, on every script of this object; true if one had it.
+		/// Calls the method of that name, public or not, on every script of this object; true if one had it. Inactive objects
+		/// get no messages.
 		internal bool Deliver(string methodName, object value)
 		{
 			bool received = false;
+			if (!activeInHierarchy) return false;
 			foreach (Component c in components.ToArray())
 			{
 				if (c.destroyed || !(c is MonoBehaviour mb)) continue;
