@@ -1,0 +1,409 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using static LevelBuilder;
+
+/// NPCs and bosses (D28-D35) in code-built levels.
+public class NpcTests
+{
+	/// A level with Zappy at the entrance (z 0) on a long floor, at a difficulty.
+	static LevelManager Level(Difficulty difficulty = Difficulty.Medium)
+	{
+		PrefsDB.GameDifficulty = difficulty;
+		return LevelBuilder.Level(new Vector3(0, 0.5f, 0), Creavure.Zappy);
+	}
+
+	/// A clip of the given length carrying signals to the animation callback router at the given times.
+	static AnimationClip Clip(string name, float length, WrapMode wrap, params (float time, string signal)[] signals)
+	{
+		AnimationClip clip = new AnimationClip(name, length);
+		clip.wrapMode = wrap;
+		foreach ((float time, string signal) in signals)
+			clip.AddEvent(new AnimationEvent { time = time, functionName = "Signal", stringParameter = signal });
+		return clip;
+	}
+
+	static CreavureAnimation Anim(AnimType type, AnimationClip clip)
+	{
+		CreavureAnimation a = new CreavureAnimation();
+		typeof(CreavureAnimation).GetField("_type", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(a, type);
+		typeof(CreavureAnimation).GetField("_clip", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(a, clip);
+		return a;
+	}
+
+	/// An NPC standing at a place, with its controller, animations (one looping clip a type unless given), callback router
+	/// and a stunner effector; configure runs before it wakes.
+	static T Npc<T>(Vector3 at, Action<T> configure, params CreavureAnimation[] animations) where T : NuevoNPCControl
+	{
+		GameObject go = new GameObject(typeof(T).Name);
+		go.SetActive(false);
+		go.transform.position = at;
+		go.AddComponent<CharacterController>().height = 1;
+		go.AddComponent<Animation>();
+		CharacterAnimationManager manager = go.AddComponent<CharacterAnimationManager>();
+		typeof(CharacterAnimationManager).GetField("animations", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, animations);
+		go.AddComponent<AnimationCallbackRouter>();
+		T npc = go.AddComponent<T>();
+		npc.skinnedMesh = go.AddComponent<SkinnedMeshRenderer>();
+		npc.skinnedMesh.material = new Material(Shader.Find("Diffuse"));
+		npc.npcType = new NpcType();
+		GameObject effector = new GameObject("effector");
+		effector.transform.parent = go.transform;
+		effector.transform.localPosition = Vector3.zero;
+		BoxCollider reach = effector.AddComponent<BoxCollider>();
+		reach.isTrigger = true;
+		reach.size = new Vector3(1, 2, 2.4f);
+		Stunner stunner = effector.AddComponent<Stunner>();
+		stunner.controller = npc;
+		npc.effector = stunner;
+		GameObject hitBox = new GameObject("hit box");
+		hitBox.SetActive(false);
+		hitBox.transform.parent = go.transform;
+		hitBox.transform.localPosition = Vector3.zero;
+		BoxCollider body = hitBox.AddComponent<BoxCollider>();
+		body.isTrigger = true;
+		body.size = new Vector3(1, 2, 2.2f);
+		Set(hitBox.AddComponent<InterHitBox>(), "controller", npc);
+		hitBox.SetActive(true);
+		configure(npc);
+		go.SetActive(true);
+		return npc;
+	}
+
+	static WaypointBehaviour Waypoint(float z, float y = 0.6f, MovementMode mode = MovementMode.Walk)
+	{
+		WaypointBehaviour w = new GameObject("waypoint").AddComponent<WaypointBehaviour>();
+		w.transform.position = new Vector3(0, y, z);
+		w.mode = mode;
+		return w;
+	}
+
+	static Vector3 At(PlayerCharacterControl c) { return c.characterController.transform.position; }
+
+	static string Name(ILogicStrategy s) { return s == null ? "null" : s.GetType().Name.Split('`')[0]; }
+
+	/// Runs frames until the condition holds (at most the given time), noting each logic strategy the NPC takes.
+	static void Until(Func<bool> done, float seconds, NuevoCharacterControl npc, List<string> seen)
+	{
+		for (int i = 0; i < (int) Math.Round(seconds / Frame) && !done(); i++)
+		{
+			Run(Frame);
+			string now = Name(npc.logicStrategy);
+			if (seen.Count == 0 || seen[seen.Count - 1] != now) seen.Add(now);
+		}
+		Assert.True(done(), string.Join(" ", seen));
+	}
+
+	[Fact]
+	public void D28_PatrollerChasesAttacksRecoversGivesUpAndCowersWhenHit()
+	{
+		Level();
+		UnityEngine.Random.seed = 1;
+		PatrolNPCControl npc = Npc<PatrolNPCControl>(new Vector3(0, 0.6f, 10), n =>
+		{
+			n.waypoints = new[] { Waypoint(9), Waypoint(13) };
+			n.doThink = true;
+			n.chaseZoneRadius = 5;
+			n.detectRadius = 1.2f;
+			SetCowerTime(n, 2);
+		}, Anim(AnimType.Attack, Clip("attack", 0.5f, WrapMode.Once)), Anim(AnimType.Cower, Clip("cower", 1, WrapMode.Loop)));
+		InterChaseVolume volume = Trigger<InterChaseVolume>("chase volume", new Vector3(0, 1, 12), new Vector3(2, 4, 12), v => Set(v, "patrolControls", new List<PatrolNPCControl> { npc }));
+		npc.chaseLimitVolume = volume;
+		Run(0.5f);
+		PlayerCharacterControl zappy = Active;
+		InterPlayer player = zappy.playerObject;
+		List<string> seen = new List<string>();
+		Assert.Equal(new Vector3(0, 0.6f, 13), npc.goal.Motion);
+		Assert.True(npc.position.z > 10.5f);
+
+		Hold(GameInput.Action.Right);
+		Until(() => npc.logicStrategy is ChaseLogicStrategy<PatrolNPCControl>, 3, npc, seen);
+		Hold(GameInput.Action.Right, false);
+		Hold(GameInput.Action.Left);
+		Until(() => npc.logicStrategy is PatrolLogicStrategy<PatrolNPCControl>, 3, npc, seen);
+		Hold(GameInput.Action.Left, false);
+		Hold(GameInput.Action.Right);
+		Until(() => npc.logicStrategy is ChaseLogicStrategy<PatrolNPCControl>, 3, npc, seen);
+		Hold(GameInput.Action.Right, false);
+		Until(() => player.Health < 1, 5, npc, seen);
+		Assert.Equal(0.5f, player.Health);
+		Until(() => npc.logicStrategy is AttackRecoveryStrategy<PatrolNPCControl>, 2, npc, seen);
+		Until(() => zappy.InState(MState.Grounded), 2, npc, seen);
+		Tap(GameInput.Action.Special);
+		Until(() => npc.logicStrategy is CowerLogicStrategy<NuevoNPCControl>, 1, npc, seen);
+		Hold(GameInput.Action.Left);
+		Run(1);
+		Hold(GameInput.Action.Left, false);
+		Until(() => npc.logicStrategy is PatrolLogicStrategy<PatrolNPCControl>, 15, npc, seen);
+		Assert.Equal(new[] { "PatrolLogicStrategy", "ChaseLogicStrategy", "PatrolLogicStrategy", "ChaseLogicStrategy", "AttackStrategy",
+			"AttackRecoveryStrategy", "HitLogicStrategy", "CowerLogicStrategy", "PatrolLogicStrategy" }, seen);
+		Assert.True(npc.effector.Active);
+	}
+
+	static NpcController Crawler<T>(Vector3 at, Action<T> configure) where T : MonoBehaviour
+	{
+		GameObject go = new GameObject(typeof(T).Name);
+		go.SetActive(false);
+		go.transform.position = at;
+		go.AddComponent<CharacterController>().height = 1;
+		NpcController controller = go.AddComponent<NpcController>();
+		controller.type = new NpcType();
+		configure(go.AddComponent<T>());
+		go.SetActive(true);
+		return controller;
+	}
+
+	[Fact]
+	public void D33_SurfaceCrawlerKeepsToTheRockTurningAtItsEdgeAndWallCrawlerOnlyFalls()
+	{
+		Level(Difficulty.Medium);
+		GameObject rock = new GameObject("rock");
+		rock.layer = 9;
+		rock.AddComponent<BoxCollider>().size = new Vector3(2, 4, 4);
+		rock.transform.position = new Vector3(0, 2, 10);
+		Transform core = new GameObject("core").transform;
+		core.position = new Vector3(0, -5, 10);
+		SurfaceCrawler crawler = null;
+		NpcController surface = Crawler<SurfaceCrawler>(new Vector3(0, 4.6f, 9), c => { crawler = c; c.crawlOn = core; });
+		NpcController wall = Crawler<WallCrawler>(new Vector3(0, 3, 4), c => { });
+
+		Run(2f);
+		Assert.Equal(MovementMode.Climb, surface.SelectedMove);
+		Assert.InRange(surface.transform.position.z, 10.8f, 11.2f);
+		Assert.Equal(0.6f, surface.transform.position.y - 4, 1);
+		Assert.Equal(MovementMode.Idle, wall.SelectedMove);
+		Assert.True(wall.IsGrounded);
+		Assert.Equal(0.6f, wall.transform.position.y, 1);
+		Assert.Equal(4f, wall.transform.position.z, 3);
+
+		Run(2f);
+		Assert.True(crawler.direction.z < 0);
+		Assert.InRange(surface.transform.position.z, 11f, 12.2f);
+		Assert.Equal(0.6f, surface.transform.position.y - 4, 1);
+	}
+
+	static void SetCowerTime(NuevoNPCControl npc, float seconds)
+	{
+		typeof(NuevoNPCControl).GetField("cowerTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(npc, seconds);
+	}
+
+	[Theory]
+	[InlineData(Difficulty.Easy, 25f)]
+	[InlineData(Difficulty.Medium, 15f)]
+	[InlineData(Difficulty.Hard, 5f)]
+	public void HitFlinchesThenCowersForLongerOnEasierDifficultiesThenPatrols(Difficulty difficulty, float cower)
+	{
+		Level(difficulty);
+		WaypointBehaviour a = new GameObject("a").AddComponent<WaypointBehaviour>();
+		a.transform.position = new Vector3(0, 0.6f, 0);
+		PatrolNPCControl npc = Npc<PatrolNPCControl>(new Vector3(0, 0.6f, 1), n => { n.waypoints = new[] { a }; SetCowerTime(n, 5); },
+			Anim(AnimType.Cower, Clip("cower", 1, WrapMode.Loop)));
+		Run(0.1f);
+		Assert.Equal(cower, npc.CowerTime);
+		npc.WasAttacked(null);
+		Assert.IsType<HitLogicStrategy<NuevoNPCControl>>(npc.logicStrategy);
+		Assert.False(npc.effector.Active);
+		Run(0.4f);
+		Assert.IsType<CowerLogicStrategy<NuevoNPCControl>>(npc.logicStrategy);
+		Run(cower - 0.5f);
+		Assert.IsType<CowerLogicStrategy<NuevoNPCControl>>(npc.logicStrategy);
+		Run(0.6f);
+		Assert.IsType<PatrolLogicStrategy<PatrolNPCControl>>(npc.logicStrategy);
+		Assert.True(npc.effector.Active);
+	}
+
+	[Fact]
+	public void D32_SentryScansItsQuadrantsAndChasesAPlayerInItsLineOfSight()
+	{
+		Level();
+		SentryNPCControl sentry = Npc<SentryNPCControl>(new Vector3(0, 5, 10), n =>
+		{
+			n.activeQuadrants = new[] { true, false, true, false };
+			n.npcType.flySpeed = 3;
+		});
+		Run(0.5f);
+		InterPlayer player = Active.playerObject;
+		Assert.IsType<SentryScanStrategy>(sentry.logicStrategy);
+		Assert.Equal(LOSQuadrant.Quadrant2, sentry.currentQuadrant);
+		Run(2.4f);
+		Assert.Equal(LOSQuadrant.Quadrant2, sentry.currentQuadrant);
+		Assert.IsType<SentryScanStrategy>(sentry.logicStrategy);
+		Run(0.3f);
+		Assert.Equal(LOSQuadrant.Quadrant4, sentry.currentQuadrant);
+		Assert.IsType<SentryScanStrategy>(sentry.logicStrategy);
+		Run(0.6f);
+		Assert.IsType<SentryChaseStrategy>(sentry.logicStrategy);
+		Assert.Same(player, sentry.TargetPlayer);
+		Run(1);
+		Assert.True(Vector3.Distance(sentry.position, player.position) < 8, sentry.position + " " + player.position);
+	}
+
+	/// A camper-like NPC woken by an activation region around it.
+	static T Camper<T>(float z) where T : CamperControl
+	{
+		ActivationManager manager = new GameObject("activation").AddComponent<ActivationManager>();
+		T npc = Npc<T>(new Vector3(0, 0.6f, z), n => n.activation = manager, Anim(AnimType.Attack, Clip("attack", 1, WrapMode.Loop)),
+			Anim(AnimType.Idle, Clip("idle", 1, WrapMode.Loop)));
+		manager.control = npc;
+		Trigger<ActivationRegion>("activation region", new Vector3(0, 1, z), new Vector3(2, 4, 6), r => r.manager = manager);
+		return npc;
+	}
+
+	[Fact]
+	public void D30_CamperWakesWhileAPlayerIsInItsRegionAndTheGrabberGrabsThrowsAndReleases()
+	{
+		Level();
+		CamperControl camper = Camper<CamperControl>(5);
+		GrabberNPCControl grabber = Camper<GrabberNPCControl>(-12);
+		Run(0.5f);
+		PlayerCharacterControl zappy = Active;
+		InterPlayer player = zappy.playerObject;
+		Assert.IsType<CamperWaitStrategy<CamperControl>>(camper.logicStrategy);
+		Assert.False(camper.effector.Active);
+
+		Hold(GameInput.Action.Right);
+		Run(0.8f);
+		Hold(GameInput.Action.Right, false);
+		Run(0.4f);
+		Assert.Contains(player, camper.activation.players);
+		Assert.IsType<CamperAttackStrategy<CamperControl>>(camper.logicStrategy);
+		Assert.True(camper.effector.Active);
+		Hold(GameInput.Action.Left);
+		Run(0.8f);
+		Hold(GameInput.Action.Left, false);
+		Run(0.4f);
+		Assert.Empty(camper.activation.players);
+		Assert.IsType<CamperWaitStrategy<CamperControl>>(camper.logicStrategy);
+		Assert.False(camper.effector.Active);
+
+		grabber.Grab(player, 1);
+		Assert.IsType<GrabbedLogicStrategy<PlayerCharacterControl>>(zappy.logicStrategy);
+		Assert.Same(grabber.transform, zappy.characterController.transform.parent);
+		Assert.True(player.stateManager.IsStateActive(CState.Stunned));
+		grabber.transform.position += new Vector3(0, 0, 2);
+		Run(0.1f);
+		Assert.Equal(-10f, At(zappy).z, 1);
+		grabber.ThrowGrabbedPlayer();
+		Assert.Equal(0.5f, player.Health);
+		Assert.Null(zappy.characterController.transform.parent);
+		Assert.Same(player.graphicsObject.transform, zappy.transform.parent);
+		Assert.Null(grabber.grabbedPlayer);
+		Assert.Same(zappy.fallStrategy, zappy.logicStrategy);
+		Assert.IsType<CamperWaitStrategy<CamperControl>>(grabber.logicStrategy);
+	}
+
+	[Fact]
+	public void D31_SpiderDropsOnAPlayerGrabsAndLiftsItThenThrowsItAndClimbsBack()
+	{
+		Level();
+		ActivationManager manager = new GameObject("activation").AddComponent<ActivationManager>();
+		SpiderControl spider = Npc<SpiderControl>(new Vector3(0, 5, 4), n =>
+		{
+			n.waypoints = new[] { Waypoint(4, 5, MovementMode.Fly) };
+			n.npcType.flySpeed = 1;
+			n.activation = manager;
+			n.dropLine = new GameObject("line").AddComponent<LineRenderer>();
+			n.dropLine.transform.parent = n.transform;
+		});
+		spider.effector.damage = -1;
+		manager.control = spider;
+		Trigger<ActivationRegion>("activation region", new Vector3(0, 1, 4), new Vector3(2, 2, 2), r => r.manager = manager);
+		Run(0.5f);
+		PlayerCharacterControl zappy = Active;
+		InterPlayer player = zappy.playerObject;
+		Assert.IsType<SpiderPatrolStrategy>(spider.logicStrategy);
+
+		List<string> seen = new List<string>();
+		Hold(GameInput.Action.Right);
+		Run(0.7f);
+		Hold(GameInput.Action.Right, false);
+		Until(() => spider.logicStrategy is SpiderRetreatStrategy, 3, spider, seen);
+		Assert.Equal(new[] { "SpiderAttackStrategy", "SpiderRetreatStrategy" }, seen);
+		Assert.True(spider.position.y < 2.5f && spider.dropLine.enabled);
+		float floor = At(zappy).y;
+		spider.Grab(player, 1);
+		Run(0.5f);
+		Assert.True(At(zappy).y > floor + 0.8f);
+		Assert.Same(spider.transform, zappy.characterController.transform.parent);
+		Assert.Equal(1f, player.Health);
+		Run(0.6f);
+		Assert.Equal(0.5f, player.Health);
+		Assert.Null(zappy.characterController.transform.parent);
+		Assert.False(player.stateManager.IsStateActive(CState.Stunned));
+		Until(() => spider.logicStrategy is SpiderPatrolStrategy, 3, spider, seen);
+		Run(1);
+		Assert.True(spider.position.y > 4.2f);
+		Assert.False(spider.dropLine.enabled);
+	}
+
+	[Fact]
+	public void D29_BirdRetreatsToItsRallyPointBatAndBugCowerAtOnceDragonflyAlwaysWorksRandomPatrollerWanders()
+	{
+		Level(Difficulty.Hard);
+		Camera.main.gameObject.AddComponent<WRAP_CameraActiveRegion>();
+		RallyPointBehaviour rally = new GameObject("rally").AddComponent<RallyPointBehaviour>();
+		rally.transform.position = new Vector3(0, 6, 16);
+		rally.mode = MovementMode.Fly;
+		BirdNPCControl bird = Npc<BirdNPCControl>(new Vector3(0, 3, 10), n =>
+		{
+			n.waypoints = new[] { Waypoint(8, 3, MovementMode.Fly), Waypoint(12, 3, MovementMode.Fly) };
+			n.npcType.flySpeed = 3;
+			n.rallyPoint = rally;
+			SetCowerTime(n, 1);
+		});
+		Action<BatNPCController> smoke = b =>
+		{
+			b.constantSmoke = new GameObject("smoke").AddComponent<ParticleEmitter>();
+			b.poof = new GameObject("poof").AddComponent<ParticleEmitter>();
+			b.reform = new GameObject("reform").AddComponent<ParticleEmitter>();
+			b.poof.emit = b.reform.emit = false;
+			b.poofEmission = b.reformEmission = 5;
+			b.waypoints = new[] { Waypoint(-6) };
+			SetCowerTime(b, 1);
+		};
+		BatNPCController bat = Npc<BatNPCController>(new Vector3(0, 0.6f, -6), smoke);
+		bat.hitBox = bat.GetComponentInChildren<InterHitBox>();
+		BugCloudController bug = Npc<BugCloudController>(new Vector3(0, 0.6f, -9), b => { b.waypoints = new[] { Waypoint(-9) }; SetCowerTime(b, 1); });
+		DragonflyController dragonfly = Npc<DragonflyController>(new Vector3(0, 0.6f, 150), d => d.waypoints = new[] { Waypoint(150) });
+		PatrolNPCControl faraway = Npc<PatrolNPCControl>(new Vector3(0, 0.6f, 153), d => d.waypoints = new[] { Waypoint(153) });
+		RandomPatrolNPCControl wanderer = Npc<RandomPatrolNPCControl>(new Vector3(0, 4, -20), r => { r.randomTravelRadius = 3; r.npcType.flySpeed = 2; });
+		Run(0.5f);
+
+		bird.WasAttacked(null);
+		bat.WasAttacked(null);
+		bug.WasAttacked(null);
+		Assert.IsType<BirdRetreatStrategy>(bird.logicStrategy);
+		Assert.Equal(rally.ScenePoint, bird.goal.Motion);
+		Assert.False(bird.effector.Active);
+		Assert.IsType<BatCowerStrategy>(bat.logicStrategy);
+		Assert.False(bat.skinnedMesh.enabled);
+		Assert.False(bat.hitBox.gameObject.active);
+		Assert.Equal(5, bat.poof.particleCount);
+		Assert.IsType<BugCowerStrategy>(bug.logicStrategy);
+		Run(1.2f);
+		Assert.IsType<PatrolLogicStrategy<PatrolNPCControl>>(bat.logicStrategy);
+		Assert.True(bat.skinnedMesh.enabled && bat.hitBox.gameObject.active);
+		Assert.True(bat.reform.particleCount > 0);
+		Assert.IsType<PatrolLogicStrategy<PatrolNPCControl>>(bug.logicStrategy);
+		Until(() => bird.isRallying, 5, bird, new List<string>());
+		Assert.True(Vector3.Distance(bird.position, rally.ScenePoint) < 1);
+		Run(1.1f);
+		Assert.IsType<PatrolLogicStrategy<PatrolNPCControl>>(bird.logicStrategy);
+		Assert.True(bird.effector.Active);
+
+		Assert.True(dragonfly.IsOperational);
+		Assert.False(faraway.IsOperational);
+
+		HashSet<Vector3> goals = new HashSet<Vector3>();
+		for (int i = 0; i < 100; i++)
+		{
+			Run(0.1f);
+			goals.Add(wanderer.goal.Motion);
+			Assert.True(Vector3.Distance(wanderer.goal.Motion, wanderer.initialPosition) <= 3);
+			Assert.True(Vector3.Distance(wanderer.position, wanderer.initialPosition) <= 4);
+		}
+		Assert.True(goals.Count > 2);
+	}
+}
