@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static LevelBuilder;
@@ -29,13 +28,13 @@ public class NpcTests
 	static CreavureAnimation Anim(AnimType type, AnimationClip clip)
 	{
 		CreavureAnimation a = new CreavureAnimation();
-		typeof(CreavureAnimation).GetField("_type", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(a, type);
-		typeof(CreavureAnimation).GetField("_clip", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(a, clip);
+		Set(a, "_type", type);
+		Set(a, "_clip", clip);
 		return a;
 	}
 
-	/// An NPC standing at a place, with its controller, animations (one looping clip a type unless given), callback router
-	/// and a stunner effector; configure runs before it wakes.
+	/// An NPC standing at a place, with its controller, the given animations, callback router, skinned mesh, a stunner
+	/// effector reaching 1.2 to either side and a hit box; configure runs before it wakes.
 	static T Npc<T>(Vector3 at, Action<T> configure, params CreavureAnimation[] animations) where T : NuevoNPCControl
 	{
 		GameObject go = new GameObject(typeof(T).Name);
@@ -43,8 +42,7 @@ public class NpcTests
 		go.transform.position = at;
 		go.AddComponent<CharacterController>().height = 1;
 		go.AddComponent<Animation>();
-		CharacterAnimationManager manager = go.AddComponent<CharacterAnimationManager>();
-		typeof(CharacterAnimationManager).GetField("animations", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, animations);
+		Set(go.AddComponent<CharacterAnimationManager>(), "animations", animations);
 		go.AddComponent<AnimationCallbackRouter>();
 		T npc = go.AddComponent<T>();
 		npc.skinnedMesh = go.AddComponent<SkinnedMeshRenderer>();
@@ -158,11 +156,8 @@ public class NpcTests
 	[Fact]
 	public void D33_SurfaceCrawlerKeepsToTheRockTurningAtItsEdgeAndWallCrawlerOnlyFalls()
 	{
-		Level(Difficulty.Medium);
-		GameObject rock = new GameObject("rock");
-		rock.layer = 9;
-		rock.AddComponent<BoxCollider>().size = new Vector3(2, 4, 4);
-		rock.transform.position = new Vector3(0, 2, 10);
+		Level();
+		Box("rock", new Vector3(0, 2, 10), new Vector3(2, 4, 4));
 		Transform core = new GameObject("core").transform;
 		core.position = new Vector3(0, -5, 10);
 		SurfaceCrawler crawler = null;
@@ -184,10 +179,7 @@ public class NpcTests
 		Assert.Equal(0.6f, surface.transform.position.y - 4, 1);
 	}
 
-	static void SetCowerTime(NuevoNPCControl npc, float seconds)
-	{
-		typeof(NuevoNPCControl).GetField("cowerTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(npc, seconds);
-	}
+	static void SetCowerTime(NuevoNPCControl npc, float seconds) { Set(npc, "cowerTime", seconds); }
 
 	[Theory]
 	[InlineData(Difficulty.Easy, 25f)]
@@ -196,9 +188,7 @@ public class NpcTests
 	public void HitFlinchesThenCowersForLongerOnEasierDifficultiesThenPatrols(Difficulty difficulty, float cower)
 	{
 		Level(difficulty);
-		WaypointBehaviour a = new GameObject("a").AddComponent<WaypointBehaviour>();
-		a.transform.position = new Vector3(0, 0.6f, 0);
-		PatrolNPCControl npc = Npc<PatrolNPCControl>(new Vector3(0, 0.6f, 1), n => { n.waypoints = new[] { a }; SetCowerTime(n, 5); },
+		PatrolNPCControl npc = Npc<PatrolNPCControl>(new Vector3(0, 0.6f, 4), n => { n.waypoints = new[] { Waypoint(4) }; SetCowerTime(n, 5); },
 			Anim(AnimType.Cower, Clip("cower", 1, WrapMode.Loop)));
 		Run(0.1f);
 		Assert.Equal(cower, npc.CowerTime);
