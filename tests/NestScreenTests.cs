@@ -605,6 +605,32 @@ public partial class NestSystemTests
 	}
 
 	[Fact]
+	public void HoverHintsSayWhatAClickWouldDo()
+	{
+		Start();
+		Loaded();
+		HintLabel hint = Find("HintText").GetComponent<HintLabel>();
+		GameObject ripe = Find("_id:1_itemId:3001");
+		PointAt(ripe.transform.position);
+		Assert.Equal("Harvest", hint.GetText());
+		Renderer outline = ripe.transform.FindChild("Nest_Lily_Outline").renderer;
+		Assert.True(outline.enabled);
+		Assert.Equal(new Color(0, 1, 0, 0), outline.material.GetColor("_Color"));
+		PointAt(Find("_id:2_itemId:3001").transform.position);
+		Assert.Matches("^Ready in [0-9]+ Secs\\.$", hint.GetText());
+		Assert.Equal(new Color(1, 0, 0, 0), Find("_id:2_itemId:3001").transform.FindChild("Nest_Lily_Outline").renderer.material.GetColor("_Color"));
+		PointAt(Find("_id:4_itemId:3201").transform.position);
+		Assert.Equal("Clear it", hint.GetText());
+
+		ClickGui(Slot(43).guiTexture);
+		Until(() => Find("_id:27_itemId:3101") != null, "bob's nest");
+		PointAt(Find("_id:22_itemId:3001").transform.position);
+		Assert.Equal("Help to tend it", hint.GetText());
+		PointAt(Find("_id:27_itemId:3101").transform.position);
+		Assert.Equal("You cannot tend it", hint.GetText());
+	}
+
+	[Fact]
 	public void F22_TheOkAndYesNoWindowsShowTheirButtonsAndClose()
 	{
 		Start();
