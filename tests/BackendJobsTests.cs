@@ -4,64 +4,15 @@ using MelbeTix;
 using UnityEngine;
 using Xunit;
 
-/// The MelbeTix library's jobs against the web backend stand-in (JOBS A1-A3, B1-B8).
+/// The MelbeTix library's jobs against the web backend stand-in (JOBS B1-B8), and a request the backend refuses; the
+/// start-up and login jobs (A1-A5) run through the first scene in LoginTests.
 public class BackendJobsTests
 {
-	static MuseConfig StartScene()
-	{
-		MuseConfig.Initialized = false;
-		GameObject go = new GameObject("Muse");
-		MuseConfig config = go.AddComponent<MuseConfig>();
-		config.museKey = "demo-key";
-		config.museSecret = "demo-secret";
-		Backend.StepUntil(() => MuseConfig.Initialized);
-		return config;
-	}
-
 	[Fact]
-	public void StartUpLoadsTheGameAndASavedSessionLogsTheUserIn()
+	public void RequestsSignedWithAnotherSecretAreRefusedAndStartUpWarnsWhy()
 	{
 		using (Backend backend = new Backend())
 		{
-			StartScene();
-			Assert.Equal("Game", SolraLio.Game.Title);
-			Assert.Equal(3, SolraLio.Achievements.Length);
-			Assert.Null(SolraLio.User);
-
-			backend.LogIn("alice", "alice-pass");
-			SolraLio.NullUser();
-			Engine.Reset();
-			StartScene();
-			Assert.Equal("alice", SolraLio.User.Name);
-			Assert.Equal("bob", ((MuseUser) SolraLio.User.Friends[0]).Name);
-			Assert.False(MuseConfig.Offline);
-		}
-	}
-
-	[Fact]
-	public void OfflineLoginUsesTheSavedReplyWhenTheBackendIsDown()
-	{
-		using (Backend backend = new Backend())
-		{
-			backend.LogIn("alice", "alice-pass");
-			backend.Server.Stop();
-			SolraLio.NullUser();
-			StartScene();
-			Assert.True(MuseConfig.Offline);
-			Assert.Equal(42L, SolraLio.User.Id);
-		}
-	}
-
-	[Fact]
-	public void LoginWithAWrongPasswordOrSignatureFails()
-	{
-		using (Backend backend = new Backend())
-		{
-			MuseResponse wrong = Backend.Reply(SolraLio.Login("alice", "nope"));
-			Assert.False(wrong.Success);
-			Assert.False(string.IsNullOrEmpty(wrong.ErrorMessage));
-			Assert.False(SolraLio.LoginHandler(wrong));
-
 			string warning = null;
 			System.Action<LogType, string> seen = (type, text) => { if (type == LogType.Warning) warning = text; };
 			Debug.LogWritten += seen;
@@ -74,26 +25,6 @@ public class BackendJobsTests
 			Assert.Contains("signature", warning);
 			Assert.False(Backend.Reply(SolraLio.Login("alice", "alice-pass")).Success);
 			Assert.Null(SolraLio.User);
-		}
-	}
-
-	[Fact]
-	public void SerialActivationAndReminderAreRefusedByTheLicenceStandIn()
-	{
-		using (Backend backend = new Backend())
-		{
-			Assert.False(Backend.Reply(SolraLio.ActivateSerialCode("AAAA-BBBB", "alice", "alice-pass")).Success);
-			Assert.False(Backend.Reply(SolraLio.ResendSerialNumber("alice@example.com")).Success);
-		}
-	}
-
-	[Fact]
-	public void AnUnreachableBackendGivesNoResponse()
-	{
-		using (Backend backend = new Backend())
-		{
-			backend.Server.Stop();
-			Assert.Null(Backend.Reply(SolraLio.Login("alice", "alice-pass")));
 		}
 	}
 

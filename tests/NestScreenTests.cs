@@ -1,5 +1,3 @@
-// Built with the nest tests, once NEST_SCREENS is defined.
-#if NEST_SCREENS
 using System;
 using System.Linq;
 using System.Reflection;
@@ -672,4 +670,3 @@ public partial class NestSystemTests
 		Until(() => Find("_id:3_itemId:3101") == null, "the bush to go");
 	}
 }
-#endif
