@@ -4,7 +4,7 @@ using MelbeTix;
 using UnityEngine;
 using Xunit;
 
-/// The MelbeTix library's jobs against the web backend stand-in (JOBS B1-B8), and a request the backend refuses; the
+/// The MelbeTix library's jobs against the web backend stand-in (JOBS B1-B8, with the web page's hooks), and a request the backend refuses; the
 /// start-up and login jobs (A1-A5) run through the first scene in LoginTests.
 public class BackendJobsTests
 {
@@ -119,6 +119,41 @@ public class BackendJobsTests
 				backend.LogIn("alice", "alice-pass");
 				return SolraLio.UserSetting.Language == CommonLanguage.Japanese;
 			});
+		}
+	}
+
+	[Fact]
+	public void OnTheWebPlayerThePageNamesTheBackendAndTheGameUrl()
+	{
+		using (Backend backend = new Backend())
+		{
+			Support.UseBasePath("http://127.0.0.1:1/");
+			System.Collections.Generic.List<string> logged = new System.Collections.Generic.List<string>();
+			System.Action<LogType, string> seen = (type, text) => logged.Add(text);
+			Debug.LogWritten += seen;
+			System.Environment.SetEnvironmentVariable("ENGINE_PLATFORM", "WindowsWebPlayer");
+			System.Environment.SetEnvironmentVariable("ENGINE_ABSOLUTE_URL", "http://127.0.0.1:" + backend.Server.Port + "/userlib/game.html");
+			try
+			{
+				MuseConfig.Initialized = false;
+				MuseConfig config = new GameObject("Muse").AddComponent<MuseConfig>();
+				config.museKey = "demo-key";
+				config.museSecret = "demo-secret";
+				Backend.StepUntil(() => MuseConfig.Initialized);
+				Assert.Contains("ExternalEval: initializeGame(\"Muse\")", logged);
+				Assert.Equal("Game", SolraLio.Game.Title);
+				config.SendMessage("SetGameUrl", "http://127.0.0.1/page");
+				Assert.Equal("http://127.0.0.1/page", SolraLio.getGameUrl());
+				ItemsManager.PurchaseFullVersion();
+				Assert.Contains("ExternalEval: purchaseFullVersion()", logged);
+			}
+			finally
+			{
+				Debug.LogWritten -= seen;
+				System.Environment.SetEnvironmentVariable("ENGINE_PLATFORM", null);
+				System.Environment.SetEnvironmentVariable("ENGINE_ABSOLUTE_URL", null);
+				SolraLio.SpecifiedWebUrl = null;
+			}
 		}
 	}
 }

@@ -167,14 +167,19 @@ public class LoginTests
 	}
 
 	[Fact]
-	public void WithoutNetworkTheLoginIsSkippedAndTheNextLevelLoads()
+	public void WithoutNetworkTheLoginIsSkippedAndTheNextLevelLoadsUnderTheLoadingBar()
 	{
 		using (new Backend())
 		{
 			// A full version by default takes the same branch of DistributionLogin.
 			GameObject scene = Scene(null, false);
 			scene.GetComponent<DistributionConfig>().networkEnabled = false;
+			GameObject loading = new GameObject("Loading", typeof(GUITexture));
+			loading.transform.parent = scene.transform;
+			MuseLoadingScreen bar = loading.AddComponent<MuseLoadingScreen>();
 			scene.SetActive(true);
+			Engine.Step(0.1f);
+			Assert.Equal(258f, bar.bar.pixelInset.width);
 			Backend.StepUntil(() => Application.loadedLevelName == "StartMenu");
 			Assert.False(MuseLoginWindow.Instance.enabled);
 			Assert.False(LoginManager.Instance.enabled);
