@@ -15,13 +15,9 @@ namespace UnityEngine
 
 	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	/// A running routine: a stack of enumerators (a yielded IEnumerator runs nested) and what the top one waits for.
@@ -47,14 +43,13 @@ namespace UnityEngine
 			owner.coroutines.Remove(this);
 		}
 
-		/// True when what the routine waits for is over, in the phase given: "update", "fixed" or "end".
+		/// True when what the routine waits for is over, in the phase given: "update" or "fixed".
 		internal bool Ready(string phase)
 		{
 			if (done) return false;
 			switch (waitingFor)
 			{
 				case WaitForFixedUpdate _: return phase == "fixed";
-				case WaitForEndOfFrame _: return phase == "end";
 				case WaitForSeconds _: return phase == "update" && Time.time >= resumeAt;
 				case Coroutine c: return phase == "update" && c.done;
 				case AsyncOperation op: return phase == "update" && op.isDone;

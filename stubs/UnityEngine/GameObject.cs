@@ -75,8 +75,6 @@ namespace UnityEngine
 			SetActive(state);
 		}
 
-		public bool CompareTag(string tag) { return this.tag == tag; }
-
 		internal void Attach(Component c)
 		{
 			c.owner = this;
@@ -96,8 +94,6 @@ namespace UnityEngine
 
 		public T AddComponent<T>() where T : Component { return (T) AddComponent(typeof(T)); }
 
-		public Component AddComponent(string className) { return AddComponent(Engine.FindType(className)); }
-
 		public Component GetComponent(Type type)
 		{
 			foreach (Component c in components)
@@ -106,13 +102,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() where T : Component { return GetComponent(typeof(T)) as T; }
-
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components)
-				if (!c.destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
 
 		public Component[] GetComponents(Type type) { return Found(type, Gather(type, false, true)); }
 		public T[] GetComponents<T>() where T : Component { return (T[]) GetComponents(typeof(T)); }
@@ -129,15 +118,6 @@ namespace UnityEngine
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return Found(type, Gather(type, true, includeInactive)); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return (T[]) GetComponentsInChildren(typeof(T), false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return (T[]) GetComponentsInChildren(typeof(T), includeInactive); }
-
-		public Component GetComponentInParent(Type type)
-		{
-			for (Transform t = transform; t != null; t = t.parent)
-				if (t.gameObject.activeInHierarchy && t.gameObject.GetComponent(type) is Component c) return c;
-			return null;
-		}
-
-		public T GetComponentInParent<T>() where T : Component { return GetComponentInParent(typeof(T)) as T; }
 
 		List<Component> Gather(Type type, bool children, bool includeInactive)
 		{
@@ -191,8 +171,6 @@ namespace UnityEngine
 				if (go.name == name && go.activeInHierarchy) return go;
 			return null;
 		}
-
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 
 		public static GameObject FindGameObjectWithTag(string tag)
 		{

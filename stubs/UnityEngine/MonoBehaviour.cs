@@ -12,8 +12,6 @@ namespace UnityEngine
 		[NonSerialized] internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 		[NonSerialized] internal readonly List<Engine.Invocation> invocations = new List<Engine.Invocation>();
 
-		public bool useGUILayout { get; set; } = true;
-
 		public static void print(object message) { Debug.Log(message); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
@@ -56,17 +54,9 @@ namespace UnityEngine
 			foreach (Coroutine c in coroutines.ToArray()) c.Stop();
 		}
 
-		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0f); }
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
+		public void Invoke(string methodName, float time)
 		{
-			invocations.Add(new Engine.Invocation { methodName = methodName, at = Time.time + time, repeat = repeatRate });
+			invocations.Add(new Engine.Invocation { methodName = methodName, at = Time.time + time });
 		}
-
-		public void CancelInvoke() { invocations.Clear(); }
-
-		public void CancelInvoke(string methodName) { invocations.RemoveAll(i => i.methodName == methodName); }
-
-		public bool IsInvoking(string methodName) { return invocations.Exists(i => i.methodName == methodName); }
 	}
 }

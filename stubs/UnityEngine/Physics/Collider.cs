@@ -8,7 +8,15 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
 
-		public Rigidbody attachedRigidbody { get { return gameObject.GetComponentInParent<Rigidbody>(); } }
+		public Rigidbody attachedRigidbody
+		{
+			get
+			{
+				for (Transform t = transform; t != null; t = t.parent)
+					if (t.GetComponent<Rigidbody>() is Rigidbody body) return body;
+				return null;
+			}
+		}
 
 		/// The shape's world axis-aligned box.
 		internal virtual void GetBox(out Vector3 min, out Vector3 max) { min = max = transform.position; }

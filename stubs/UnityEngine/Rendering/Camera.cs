@@ -33,7 +33,7 @@ namespace UnityEngine
 			get
 			{
 				foreach (Camera c in Enabled())
-					if (c.CompareTag("MainCamera")) return c;
+					if (c.tag == "MainCamera") return c;
 				return null;
 			}
 		}
