@@ -21,10 +21,5 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(layerName)) return -1;
             return Array.IndexOf(layerNames, layerName);
         }
-
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < layerNames.Length ? layerNames[layer] ?? "" : "";
-        }
     }
 }

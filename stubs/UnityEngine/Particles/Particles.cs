@@ -38,7 +38,6 @@ namespace UnityEngine
 
 		public int particleCount { get { return live.Count; } }
 
-		public void ClearParticles() { live.Clear(); }
 
 		/// Emits a random number of particles between minEmission and maxEmission.
 		public void Emit() { Emit((int) System.Math.Round(Random.Range(minEmission, maxEmission))); }

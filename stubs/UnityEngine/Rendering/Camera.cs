@@ -84,7 +84,6 @@ namespace UnityEngine
 			set { customProjection = value; hasCustomProjection = true; }
 		}
 
-		public void ResetProjectionMatrix() { hasCustomProjection = false; }
 
 		/// World to view space: the camera's position and rotation (not scale), with z flipped so the view looks down -z.
 		internal Matrix4x4 worldToCameraMatrix

@@ -56,7 +56,6 @@ namespace UnityEngine
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
 		// Colours and vectors are one kind of property, as in the engine: SetVector on a colour name sets the colour.
 		public void SetColor(string propertyName, Color color) { vectors[propertyName] = new Vector4(color.r, color.g, color.b, color.a); }
@@ -82,13 +81,5 @@ namespace UnityEngine
 		public Vector2 GetTextureScale(string propertyName) { return scales.TryGetValue(propertyName, out Vector2 s) ? s : new Vector2(1f, 1f); }
 
 		public void SetMatrix(string propertyName, Matrix4x4 matrix) { matrices[propertyName] = matrix; }
-		public Matrix4x4 GetMatrix(string propertyName) { return matrices.TryGetValue(propertyName, out Matrix4x4 m) ? m : Matrix4x4.identity; }
-
-		/// Whether a value of that name has been set on this material (there are no shader property lists to ask).
-		public bool HasProperty(string propertyName)
-		{
-			return vectors.ContainsKey(propertyName) || floats.ContainsKey(propertyName) || textures.ContainsKey(propertyName)
-				|| offsets.ContainsKey(propertyName) || scales.ContainsKey(propertyName) || matrices.ContainsKey(propertyName);
-		}
 	}
 }

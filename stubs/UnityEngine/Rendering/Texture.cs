@@ -54,7 +54,6 @@ namespace UnityEngine
 
 		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
-		public bool IsCreated() { return created; }
 		[System.NonSerialized] bool created;
 
 		public bool Create() { created = true; return true; }
