@@ -48,6 +48,13 @@ sealed class FormCapture : IDisposable
 
 static class Support
 {
+	/// Each test run keeps its PlayerPrefs in a file of its own, so that runs side by side don't share them.
+	[System.Runtime.CompilerServices.ModuleInitializer]
+	internal static void OwnPrefsFile()
+	{
+		Environment.SetEnvironmentVariable("ENGINE_PREFS_FILE", Path.Combine(Path.GetTempPath(), "tests-prefs-" + Guid.NewGuid().ToString("N") + ".json"));
+	}
+
 	public static int FreePort()
 	{
 		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
