@@ -242,6 +242,27 @@ public class CreatureTests
 	}
 
 	[Fact]
+	public void PokeyClimbsABareWallByPlantingItsOwnSpikes()
+	{
+		Level(new Vector3(0, 0.5f, 0), Creavure.Pokey);
+		GameObject wall = Box("Wall", new Vector3(0, 4, 3.5f), new Vector3(1, 8, 1));
+		Rigidbody body = wall.AddComponent<Rigidbody>();
+		body.isKinematic = true;
+		InterSpikeRegion region = Trigger<InterSpikeRegion>("Spikes", new Vector3(0, 4, 2.7f), new Vector3(1, 8, 0.6f), r => r.climbRigidbody = body);
+		Run(0.5f);
+		PlayerCharacterControl pokey = Active;
+		Hold(GameInput.Action.Right);
+		Hold(GameInput.Action.Jump);
+		Run(0.2f);
+		Hold(GameInput.Action.Jump, false);
+		Hold(GameInput.Action.Right, false);
+		Run(1f);
+		Assert.True(pokey.InState(MState.Climb));
+		Assert.Equal(2, region.SpikeCount);
+		Assert.Equal(At(pokey).y + 0.9f, pokey.activeSpike.position.y, 2);
+	}
+
+	[Fact]
 	public void BiteyHangsFromABitePointAndItsTailBecomesAVine()
 	{
 		Level(new Vector3(0, 0.5f, 0), Creavure.Bitey);
@@ -611,7 +632,7 @@ public class CreatureTests
 	}
 
 	[Fact]
-	public void PauseStopsPlayAndItsButtonsResumeOpenTheOptionsAndQuit()
+	public void PauseStopsPlayAndItsButtonsResumeOpenTheOptionsSkipTheCutsceneAndQuit()
 	{
 		Level(new Vector3(0, 0.5f, 0), Creavure.Zappy);
 		PauseMenu menu = Hud();
@@ -638,6 +659,19 @@ public class CreatureTests
 		Assert.Same(menu.PauseButtons, OptionsMenu.s_BackMenu);
 		Tap(GameInput.Action.Pause);
 		Assert.False(menu.Paused);
+
+		Camera.main.gameObject.AddComponent<FullscreenFade>();
+		FMVBehaviour fmv = CutsceneAndEffectsTests.Cutscene(new AnimationClip("Intro", 10f), new GameObject("Anchor"));
+		fmv.gameObject.SetActive(true);
+		fmv.StartFMV();
+		Run(1.5f);
+		Assert.True(LevelManager.Instance.FmvRunning);
+		Tap(GameInput.Action.Pause);
+		Assert.True(menu.skipCutsceneButton.gameObject.active);
+		Click(menu.skipCutsceneButton);
+		Assert.False(menu.Paused);
+		Run(1.5f);
+		Assert.False(LevelManager.Instance.FmvRunning);
 		Tap(GameInput.Action.Pause);
 		Click(menu.quitButton);
 		Assert.Equal(1f, Time.timeScale);

@@ -94,7 +94,7 @@ public class CutsceneAndEffectsTests
 
 	/// A cutscene as the level holds it (inactive, for its responders to be added): the clip, as long as the asset's,
 	/// and the FMV that plays it from the anchor's view.
-	static FMVBehaviour Cutscene(AnimationClip clip, GameObject anchor)
+	internal static FMVBehaviour Cutscene(AnimationClip clip, GameObject anchor)
 	{
 		GameObject go = new GameObject(clip.name);
 		go.SetActive(false);
