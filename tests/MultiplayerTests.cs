@@ -159,11 +159,21 @@ public class MultiplayerTests : IDisposable
 	[Fact]
 	public void E1_ClientsConnectLogInAndPing_ASecondLoginUnderATakenNameHaltsThatClient()
 	{
-		bob = Bob("Ann");
-		Until(() => bob.IsConnected, "Bob to log in");
+		// The peer signs in on the web backend as Ann, whose login reply names her icon, and the login window fills the user.
+		string icon = web.BasePath + "icons/ann.png";
+		peer.Call("MelbeTix.SolraLio", "LoginHandler", peer.Call("MelbeTix.MuseResponse", "Parse",
+			"{\"success\":true,\"errorCode\":\"0\",\"result\":{\"user\":{\"id\":3,\"name\":\"Ann\",\"iconUrl\":\"" + icon + "\"}}}"));
+		peer.Call("MuseUserData", "PopulateLocalUser");
+		int pongs = 0;
+		FieldInfo roundTrips = peer.Type("SmartFoxClientAPI.SFSEvent").GetField("onRoundTripResponse");
+		roundTrips.SetValue(null, Delegate.Combine((Delegate) roundTrips.GetValue(null), (Action<int, int>) ((lag, time) => pongs++)));
+		bob = Bob("Bob");
+		Until(() => bob.IsConnected, "the peer to log in");
 		Assert.Equal("Ann", (string) bob.Player.UserName);
 		Assert.True(bob.Player.UserId > 0);
-		Until(() => peer.Get("MelbeTix.Multiplayer.Events.MuseEventClient", "EstimatedServerTime") > 0, "the server's clock from a ping");
+		Assert.Equal(icon, (string) bob.Player.IconUrl);
+		Until(() => pongs >= 3, "pings after the login one while the player idles");
+		Assert.True(peer.Get("MelbeTix.Multiplayer.Events.MuseEventClient", "EstimatedServerTime") > 0);
 
 		ann = Ann("Ann");
 		Until(() => log.Contains("Login failed: The name Ann is already in use"), "Ann's login to be refused");

@@ -162,8 +162,8 @@ public partial class MuseMultiplayerClient : MonoBehaviour
 	private IEnumerator ConnectionTest()
 	{
 		float wait = 4.0f;
-		// Runs only while a local player exists; the loop ends, and is not restarted here, once
-		// login fails or localPlayer is cleared. Each pass takes 4 seconds: 2 before the ping and
+		// Started by the first successful login; runs only while a local player exists and ends
+		// once login fails or localPlayer is cleared. Each pass takes 4 seconds: 2 before the ping and
 		// 2 after.
 		while(localPlayer != null && client != null)
 		{
@@ -210,7 +210,6 @@ public partial class MuseMultiplayerClient : MonoBehaviour
 		client.Connect(serverIp, loginName, application);
 		InitSmartFoxCallbacks();
 		
-		StartCoroutine(ConnectionTest());
 		StartCoroutine(MultiplayerUpdate());
 	}
 	
@@ -320,6 +319,7 @@ public partial class MuseMultiplayerClient : MonoBehaviour
 			}
 			
 			UpdatePlayerState();
+			StartCoroutine(ConnectionTest());
 		}
 		else if(success) 
 		{

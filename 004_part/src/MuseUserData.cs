@@ -12,6 +12,7 @@ public class MuseUserData : UserData {
 	public MuseUserData(MuseUser user) : base(new UserKey(UserKey.MUSE_UNIVERSE_KEY, (ulong) user.Id)) {
 		backingUser = user;
 		PersonaName = user.Name;
+		AvatarUrl = user.IconUrl;
 	}
 	
 	/// <summary>
