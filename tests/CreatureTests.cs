@@ -207,6 +207,16 @@ public class CreatureTests
 		Run(1f);
 		Transform hand = zappy.activeVineContext.locator;
 		Assert.InRange((hand.position - At(zappy)).magnitude, 1f, 1.6f);
+		float y = At(zappy).y;
+		Hold(GameInput.Action.Down);
+		Run(0.5f);
+		Hold(GameInput.Action.Down, false);
+		Assert.True(At(zappy).y < y - 1f, "climbs down: " + y + " -> " + At(zappy).y);
+		y = At(zappy).y;
+		Hold(GameInput.Action.Up);
+		Run(0.5f);
+		Hold(GameInput.Action.Up, false);
+		Assert.True(At(zappy).y > y + 0.5f, "climbs up: " + y + " -> " + At(zappy).y);
 		Tap(GameInput.Action.Jump);
 		Assert.True(zappy.InState(MState.Fall));
 		Assert.Equal(0, vine.AttachedCount);

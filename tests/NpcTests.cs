@@ -292,14 +292,20 @@ public class NpcTests
 		Assert.IsType<CamperWaitStrategy<CamperControl>>(camper.logicStrategy);
 		Assert.False(camper.effector.Active);
 
-		grabber.Grab(player, 1);
+		grabber.effector.damage = -1;
+		Hold(GameInput.Action.Left);
+		for (int i = 0; i < 100 && grabber.grabbedPlayer == null; i++) Run(Frame);
+		Hold(GameInput.Action.Left, false);
+		Assert.Same(player, grabber.grabbedPlayer);
 		Assert.IsType<GrabbedLogicStrategy<PlayerCharacterControl>>(zappy.logicStrategy);
 		Assert.Same(grabber.transform, zappy.characterController.transform.parent);
 		Assert.True(player.stateManager.IsStateActive(CState.Stunned));
+		float z = At(zappy).z;
 		grabber.transform.position += new Vector3(0, 0, 2);
 		Run(0.1f);
-		Assert.Equal(-10f, At(zappy).z, 1);
-		grabber.ThrowGrabbedPlayer();
+		Assert.Equal(z + 2, At(zappy).z, 1);
+		Assert.Equal(1f, player.Health);
+		Run(((Stunner) grabber.effector).stunTime);
 		Assert.Equal(0.5f, player.Health);
 		Assert.Null(zappy.characterController.transform.parent);
 		Assert.Same(player.graphicsObject.transform, zappy.transform.parent);
@@ -320,6 +326,7 @@ public class NpcTests
 			n.activation = manager;
 			n.dropLine = new GameObject("line").AddComponent<LineRenderer>();
 			n.dropLine.transform.parent = n.transform;
+			((Stunner) n.effector).stunTime = 1;
 		});
 		spider.effector.damage = -1;
 		manager.control = spider;
@@ -328,6 +335,7 @@ public class NpcTests
 		PlayerCharacterControl zappy = Active;
 		InterPlayer player = zappy.playerObject;
 		Assert.IsType<SpiderPatrolStrategy>(spider.logicStrategy);
+		float floor = At(zappy).y;
 
 		List<string> seen = new List<string>();
 		Hold(GameInput.Action.Right);
@@ -336,9 +344,9 @@ public class NpcTests
 		Until(() => spider.logicStrategy is SpiderRetreatStrategy, 3, spider, seen);
 		Assert.Equal(new[] { "SpiderAttackStrategy", "SpiderRetreatStrategy" }, seen);
 		Assert.True(spider.position.y < 2.5f && spider.dropLine.enabled);
-		float floor = At(zappy).y;
-		spider.Grab(player, 1);
+		Assert.Same(player, spider.grabbedPlayer);
 		Run(0.5f);
+		Assert.IsType<GrabbedLogicStrategy<PlayerCharacterControl>>(zappy.logicStrategy);
 		Assert.True(At(zappy).y > floor + 0.8f);
 		Assert.Same(spider.transform, zappy.characterController.transform.parent);
 		Assert.Equal(1f, player.Health);

@@ -32,4 +32,13 @@ public class CamperAttackStrategy<ContextT> : CamperLogicStrategy<ContextT>
         context.animations.BlendAnimation(AnimType.Attack, 0, 3);   
 	context.animations.BlendAnimation(AnimType.Idle, 1, 3);	
     }
+
+    public override void FixedUpdate(ContextT context)
+    {
+        base.FixedUpdate(context);
+
+        // A grabber throws the player it holds when its grab timer ends.
+        GrabberNPCControl grabber = context as GrabberNPCControl;
+        if(grabber != null && grabber.timers[GrabberNPCControl.GRAB_TIMER].FinishedThisFixedUpdate) { grabber.ThrowGrabbedPlayer(); }
+    }
 }

@@ -41,7 +41,7 @@ public class CreavureTypeData : ScriptableObject
 	public float hangHeight = 1f;
 	public float hangWidth = 0.4f;
 	public float vineClimbUpSpeed = 2f;
-	public float vineClimbDownSpeed = 3f;
+	public float vineClimbDownSpeed = -3f;
 	public float swingPower = 1f;
 	public float vineOffset = 0.3f;
 	public Vector3 climbOffset = new Vector3(0f, 0f, -0.3f);

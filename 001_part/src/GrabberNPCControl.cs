@@ -5,6 +5,23 @@ public class GrabberNPCControl : CamperControl
 	public InterPlayer grabbedPlayer {get;set;}
 	public const string GRAB_TIMER = "grabTimer";
 	
+	protected override void Awake()
+	{
+		base.Awake();
+		// The effector's hit grabs the player it hits, for the effector's stun time.
+		(effector as Stunner).onHitPlayer = OnHit;
+	}
+	
+	void OnHit(NuevoNPCControl stunner, Vector2 throwPower, PlayerCharacterControl hit)
+	{
+		if(grabbedPlayer == null)
+		{
+			Grab(hit.playerObject, (effector as Stunner).stunTime);
+			// Off while it holds the player, so its next hit doesn't knock the player out of the grab.
+			effector.Active = false;
+		}
+	}
+	
 	/// <summary>
 	/// Parents the player's controller under this NPC so it is carried along, swaps in the grabbed
 	/// logic, stuns it for the given time and starts the grab timer for the same span.

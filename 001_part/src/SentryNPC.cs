@@ -183,6 +183,7 @@ public class SpiderAttackStrategy : ActivatedLogicStrategy<SpiderControl> {
     public override void Enter( SpiderControl context ) {
         base.Enter( context );
         context.effector.Active = true;
+        (context.effector as Stunner).onHitPlayer = OnHit;
         context.startingPosition = context.cachedTransform.position;
         context.animationStrategy = AttackAnimationStrategy<SpiderControl>.Instance;
         context.animations.BlendAnimation( AnimType.ControlledFall , 1f , 3f );
@@ -210,5 +211,11 @@ public class SpiderAttackStrategy : ActivatedLogicStrategy<SpiderControl> {
         if ( context.timers["grabTimer"].FinishedThisFixedUpdate ) { context.ThrowGrabbedPlayer(); }
 
         context.UpdateDropLine();
+    }
+
+    public void OnHit( NuevoNPCControl stunner , Vector2 throwPower , PlayerCharacterControl hit ) {
+        // The spider's drop grabs the player it hits, held for the effector's stun time.
+        var self = stunner as SpiderControl;
+        if ( self != null && self.grabbedPlayer == null ) { self.Grab( hit.playerObject , (self.effector as Stunner).stunTime ); }
     }
 }
