@@ -407,29 +407,33 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void LevelSelectIgnoresALockedLevelAndLoadsAnUnlockedOneByItsSceneName()
+	public void LevelSelectIgnoresLockedLevelsAndLoadsTheUnlockedBossLevelByItsSceneName()
 	{
-		CreavuresLevel[] levels = { Level("w01lvl01"), Level("w01lvl02"), Level("w01lvl03") };
+		CreavuresLevel[] levels = { Level("w02lvl01"), Level("w02lvl02"), Level("w02lvl03"), Level("boss01_intro") };
 		UIRoot root = NewScene();
 		UIWidget page = W(root.transform, "LevelSelectMenu", 0, 0, 1, 1, TextAnchor.LowerLeft, false);
 		page.gameObject.active = false;
 		LevelSelectMenu menu = page.gameObject.AddComponent<LevelSelectMenu>();
 		menu.theRoot = root;
-		menu.TheWorlds = new[] { new LevelSelectMenu.CreavuresWorld { Levels = levels } };
-		menu.chapterMaterials = new[] { Mat("Floor") };
+		menu.TheWorlds = new[] { new LevelSelectMenu.CreavuresWorld { Levels = new[] { Level("w01lvl01") } }, new LevelSelectMenu.CreavuresWorld { Levels = levels } };
+		menu.chapterMaterials = new[] { Mat("Floor"), Mat("Trunk") };
 		menu.chapterDisplay = W(page.transform, "Chapter", 0.5f, 0.9f, 0.3f, 0.1f, TextAnchor.MiddleCenter, false);
 		menu.backButton = W(page.transform, "Back", 0.1f, 0.1f);
 		menu.bossButton = W(page.transform, "Boss", 0.8f, 0.5f);
 		menu.bossLock = W(menu.bossButton.transform, "Lock", 0.5f, 0.5f, 0.5f, 0.5f, TextAnchor.MiddleCenter, false);
-		menu.EssenceProgressBars = new UIWidget[3];
-		menu.MoteProgressBars = new UIWidget[3];
-		menu.EssenceProgressTexts = new UILabel[3];
-		menu.MoteProgressTexts = new UILabel[3];
-		for (int i = 0; i < 3; i++)
+		menu.EssenceProgressBars = new UIWidget[4];
+		menu.MoteProgressBars = new UIWidget[4];
+		menu.EssenceProgressTexts = new UILabel[4];
+		menu.MoteProgressTexts = new UILabel[4];
+		for (int i = 0; i < 4; i++)
 		{
-			UIWidget button = W(page.transform, "Level" + (i + 1), 0.2f + 0.2f * i, 0.5f, 0.15f, 0.2f);
-			Set(menu, "level" + (i + 1) + "Button", button);
-			Set(menu, "level" + (i + 1) + "Lock", W(button.transform, "Lock", 0.5f, 0.5f, 0.5f, 0.5f, TextAnchor.MiddleCenter, false));
+			UIWidget button = menu.bossButton;
+			if (i < 3)
+			{
+				button = W(page.transform, "Level" + (i + 1), 0.2f + 0.2f * i, 0.5f, 0.15f, 0.2f);
+				Set(menu, "level" + (i + 1) + "Button", button);
+				Set(menu, "level" + (i + 1) + "Lock", W(button.transform, "Lock", 0.5f, 0.5f, 0.5f, 0.5f, TextAnchor.MiddleCenter, false));
+			}
 			menu.EssenceProgressBars[i] = W(button.transform, "EssenceBar", 0, -0.2f, 1, 0.1f, TextAnchor.MiddleLeft, false);
 			menu.MoteProgressBars[i] = W(button.transform, "MoteBar", 0, -0.4f, 1, 0.1f, TextAnchor.MiddleLeft, false);
 			menu.EssenceProgressTexts[i] = L(button.transform, "EssenceText");
@@ -440,24 +444,33 @@ public class MenuTests
 		Engine.LevelBuilder = name => { if (name == "LoadingMenu") LoadingScene(levels); };
 		Engine.Step(0.02f);
 
-		// Opened by the chapter select for the first world.
-		LevelSelectMenu.s_iWorldNumber = 1;
+		// Opened by the chapter select for the second world, whose boss level is still locked.
+		LevelSelectMenu.s_iWorldNumber = 2;
 		page.gameObject.SetActiveRecursively(true);
 		page.BroadcastMessage("OnLayoutChanged", root);
 		Engine.Step(0.02f);
-		Assert.False(menu.bossButton.gameObject.active || menu.level1Lock.gameObject.active);
-		Assert.True(menu.level2Lock.gameObject.active);
+		Assert.True(menu.bossButton.gameObject.active && menu.bossLock.gameObject.active && menu.level2Lock.gameObject.active);
+		Assert.False(menu.level1Lock.gameObject.active);
 		Assert.Equal(0.25f, menu.EssenceProgressBars[0].Scale.x, 4);
-		Assert.StartsWith("Floor", menu.chapterDisplay.ActiveMaterial.name);
+		Assert.StartsWith("Trunk", menu.chapterDisplay.ActiveMaterial.name);
 
 		Click(menu.level2Button);
+		Click(menu.bossButton);
 		Assert.True(page.gameObject.active);
 		Assert.Equal("", Application.loadedLevelName);
-		Click(menu.level1Button);
-		Assert.Equal("w01lvl01", LoadingMenu.LevelString);
+		Click(menu.backButton);
+		Assert.False(page.gameObject.active);
+
+		// Once the boss level is unlocked, its button loads it through the loading screen.
+		PrefsDB.SetLevelUnlocked(levels[3], true);
+		page.gameObject.SetActiveRecursively(true);
+		Engine.Step(0.02f);
+		Assert.False(menu.bossLock.gameObject.active);
+		Click(menu.bossButton);
+		Assert.Equal("boss01_intro", LoadingMenu.LevelString);
 		Assert.Equal("LoadingMenu", Application.loadedLevelName);
 		Run(3.1f);
-		Assert.Equal("w01lvl01", Application.loadedLevelName);
+		Assert.Equal("boss01_intro", Application.loadedLevelName);
 		Assert.Empty(Errors);
 	}
 

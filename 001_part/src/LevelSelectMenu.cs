@@ -69,9 +69,9 @@ public class LevelSelectMenu : MonoBehaviour {
         if (s_iWorldNumber != 2 && s_iWorldNumber != 5) {
             bossButton.gameObject.SetActiveRecursively(false);
         } else {
-            bossButton.gameObject.active = !PrefsDB.GetLevelUnlocked(TheWorlds[s_iWorldNumber-1].Levels[3]);
+            bossLock.gameObject.active = !PrefsDB.GetLevelUnlocked(TheWorlds[s_iWorldNumber-1].Levels[3]);
         }
-        // The three lock icons double as the unlocked flags that OnMouseButtonUpChild checks, so
+        // The lock icons double as the unlocked flags that OnMouseButtonUpChild checks, so
         // they must be set before any click is handled.
         level1Lock.gameObject.active = !PrefsDB.GetLevelUnlocked(TheWorlds[s_iWorldNumber - 1].Levels[0]);
         level2Lock.gameObject.active = !PrefsDB.GetLevelUnlocked(TheWorlds[s_iWorldNumber - 1].Levels[1]);
