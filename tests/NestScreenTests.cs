@@ -529,6 +529,15 @@ public partial class NestSystemTests
 		Click(burrow.GetComponentsInChildren<CloseBtn>()[0]);
 		Assert.False(burrow.Show);
 		Assert.True(MouseCursorMode.IsShow && NestMissionMenu.Instance.IsShow);
+
+		// A closed burrow's lists take no clicks: the bag's dew drop is not used, the shop's is not bought.
+		int dewDrops = Inventory.GetItemCount(201);
+		string coins = Text("GameCurrency");
+		Click(Icons(burrow.bagControl).Single(i => i.itemID == 201));
+		Click(Icons(burrow.shopControl).Single(i => i.itemID == 201));
+		Frames(1);
+		Assert.Equal(dewDrops, Inventory.GetItemCount(201));
+		Assert.Equal(coins, Text("GameCurrency"));
 	}
 
 	[Fact]

@@ -17,7 +17,13 @@ public class InventoryUI : WindowBase
 	public override bool Show
 	{
 		get { return base.Show; }
-		set { base.Show = value && enableUI; }
+		set
+		{
+			base.Show = value && enableUI;
+			// Hiding the window hides both lists; showing it again shows the one picked.
+			ShowList(bagControl, base.Show && !showShop);
+			ShowList(shopControl, base.Show && showShop);
+		}
 	}
 
 	public bool ShowShop
