@@ -36,8 +36,9 @@ public class AttackStrategy<ContextT> : OperationalLogicStrategy<ContextT>
 	{
 		base.Exit(context);
 		
-		// Exit assumes a target is still set.
-		context.TargetPlayer.RemoveFromDangerSet(context as NuevoNPCControl);
+		// Exit removes the danger mark when a target is still set.
+		if (context.TargetPlayer != null)
+			context.TargetPlayer.RemoveFromDangerSet(context as NuevoNPCControl);
 	}
 	
 	public override void Update(ContextT context)
