@@ -36,6 +36,7 @@ public class AttributeLine : MonoBehaviour {
 
     void ValueUpdate(int itemId, int alter)
     {
+        if (this == null) return;
         int value = MuseSingleton<InventorySystem>.Instance.GetItemCount(itemId);
         ProgressLine line = GetComponent<ProgressLine>();
         if (line != null)
@@ -46,6 +47,7 @@ public class AttributeLine : MonoBehaviour {
 
     void MaxValueUpdate(int itemId, int alter)
     {
+        if (this == null) return;
         // Reads maxItemId rather than the handler's itemId argument, so the bar always uses its
         // own configured maximum.
         int maxValue = MuseSingleton<InventorySystem>.Instance.GetItemCount(maxItemId);

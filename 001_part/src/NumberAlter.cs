@@ -105,6 +105,7 @@ public class NumberAlter : MonoBehaviour {
 
     public virtual void SetAlter(int itemId, int alter)
     {
+        if (this == null) return;
         UILabel label = GetComponent<UILabel>();
         if (label == null)
         {
