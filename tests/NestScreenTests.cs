@@ -523,6 +523,18 @@ public partial class NestSystemTests
 		Press(false);
 		Frames(0.5f);
 		Assert.Equal(0, icons.Position.x, 3);
+		// Scrolled again, the shop list starts over when a bag tab rebuilds it.
+		Press(true);
+		for (int x = 600; x >= 450; x -= 30)
+		{
+			Input.SetMousePosition(new Vector3(x, 600, 0));
+			Engine.Step(0.02f);
+		}
+		Press(false);
+		Click(hud.GetComponentsInChildren<BurrowBtn>()[0]);
+		Click(burrow.bagControl.GetComponentsInChildren<BagTabBtn>().Single(t => t.itemType == "stamina"));
+		Frames(0.5f);
+		Assert.Equal(0, icons.Position.x, 3);
 
 		Click(hud.GetComponentsInChildren<BurrowBtn>()[0]);
 		Assert.False(burrow.ShowShop);

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using LitJson;
+using System.Globalization;
 
 public class BagBehavior : MonoBehaviour {
     [SerializeField]
@@ -70,7 +71,7 @@ public class BagBehavior : MonoBehaviour {
                 int idx = firstIdx;
                 // The integer part of the scrolled distance in icon widths is taken by string
                 // split; e.g. slidePos -250 with width 100 gives 2.
-                string[] process = ((-slidePos / iconWidth).ToString()).Split('.');
+                string[] process = ((-slidePos / iconWidth).ToString(CultureInfo.InvariantCulture)).Split('.');
                 int.TryParse(process[0], out idx);
                 // Any leftover past the current first icon snaps forward to the next icon once
                 // dragging stops.
@@ -274,7 +275,10 @@ public class BagBehavior : MonoBehaviour {
         // Counts every entry in itemCount, including ones filtered out; with fewer items than
         // countPerWin the length is negative.
         canDragLength = iconWidth * (itemCount - countPerWin);
+        iconList.Position = new Vector2(iconList.Position.x - slidePos, iconList.Position.y);
         slidePos = 0;
+        targetIdx = 0;
+        firstIdx = 0;
     }
 
     /// <summary>
@@ -308,7 +312,7 @@ public class BagBehavior : MonoBehaviour {
                 }
             }
 
-            string[] process = ((-slidePos / iconWidth).ToString()).Split('.');
+            string[] process = ((-slidePos / iconWidth).ToString(CultureInfo.InvariantCulture)).Split('.');
             int.TryParse(process[0], out firstIdx);
         }
     }
