@@ -75,9 +75,9 @@ public class BloodLine : UnityEngine.MonoBehaviour {
                     if (this.currentBlood > this.targetBlood) {
                         // Step is timer*speed, so it accelerates: after 1 second at speed 0.08
                         // each frame moves 0.08.
-                        this.currentBlood -= this.timer * this.speed;
+                        this.currentBlood = UnityEngine.Mathf.Max(this.currentBlood - this.timer * this.speed, this.targetBlood);
                     } else if (this.currentBlood < this.targetBlood) {
-                        this.currentBlood += this.timer * this.speed;
+                        this.currentBlood = UnityEngine.Mathf.Min(this.currentBlood + this.timer * this.speed, this.targetBlood);
                     } else {
                         MuseLog.LogWarning(string.Format("[Warn] currentBlood {0} is equal to targetBlood {1}", this.currentBlood, this.targetBlood));
                     }
