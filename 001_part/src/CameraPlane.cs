@@ -9,7 +9,7 @@ public class CameraPlane : MonoBehaviour {
     protected virtual void Start() {
         MeshFilter meshFilter = GetComponent<MeshFilter>();
         // A quad is only built when no mesh is assigned, so a mesh set in the editor is kept.
-        if (!meshFilter.mesh) {
+        if (!meshFilter.sharedMesh) {
             Mesh m = new Mesh();
             Vector3[] verts = new Vector3[4];
             Vector2[] texcoords = new Vector2[4];
