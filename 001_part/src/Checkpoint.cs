@@ -81,7 +81,7 @@ public class Checkpoint : FlowerGate
     {
         base.RegionBlocking(player);
         ActivateBlock(player);
-        if (blockWall && blockWall.active)
+        if (blockWall && blockWall.active && balkRegion != null)
         {
             balkRegion.enabled = true;
             // The balk region is placed in z at 1.5 minus or plus 0.5, opposite the side of the
