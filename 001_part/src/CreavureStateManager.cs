@@ -40,6 +40,7 @@ public class CreavureStateManager : MonoBehaviour {
 				_currentState.drag *= state.data.drag;
 				
 				_currentState.canJump &= state.data.canJump;
+				_currentState.canAirMove &= state.data.canAirMove;
 				_currentState.jumpHeight *= state.data.jumpHeight;
 				
 				_currentState.canHang &= state.data.canHang;
