@@ -77,7 +77,7 @@ public class CubemapLitObject : MonoBehaviour {
 
                     switch (cubemaps[i].mode) {
                         case CubemapLight.LightMode.Point:
-                            mat.SetMatrix(matrixNames[i], cubemaps[i].myTransform.worldToLocalMatrix * myTransform.worldToLocalMatrix);
+                            mat.SetMatrix(matrixNames[i], cubemaps[i].myTransform.worldToLocalMatrix * myTransform.localToWorldMatrix);
                         break;
                         case CubemapLight.LightMode.Directional:
                             // Directional lights use only their own orientation, regardless of
@@ -87,8 +87,8 @@ public class CubemapLitObject : MonoBehaviour {
                     }
 
                     if (cubemaps[i].attenuationRate > 0.0f && cubemaps[i].mode == CubemapLight.LightMode.Point) {
-                        mat.SetColor(colorNames[i], cubemaps[i].color * MathLib.Clamp01(cubemaps[i].intensity *
-                            Vector3.Distance(myTransform.position, cubemaps[i].myTransform.position) * cubemaps[i].attenuationRate));    
+                        mat.SetColor(colorNames[i], cubemaps[i].color * MathLib.Clamp01(cubemaps[i].intensity * (1.0f -
+                            Vector3.Distance(myTransform.position, cubemaps[i].myTransform.position) * cubemaps[i].attenuationRate)));    
                     } else {
                         mat.SetColor(colorNames[i], cubemaps[i].color * cubemaps[i].intensity);    
                     }
