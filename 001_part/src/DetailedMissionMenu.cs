@@ -198,10 +198,10 @@ public class DetailedMissionMenu : MonoBehaviour
 					MoreMissionCloseBtn.Instance.IsShow = true;
 					
 					// The icon must be located or instantiated before its texture is read on the
-					// next line. iconPrefab is assumed non-null after this call.
+					// next line. iconPrefab may still be null if the mission data has not arrived.
 					DownloadIcon(this.MissionId);
 				
-					if(iconPrefab.guiTexture.texture != null)
+					if(iconPrefab != null && iconPrefab.guiTexture.texture != null)
 					{
 						missionIcon.guiTexture.texture = iconPrefab.guiTexture.texture;
 					}
@@ -277,6 +277,11 @@ public class DetailedMissionMenu : MonoBehaviour
 		// set, the coroutine keeps running and the text never appears.
 		while(isGetMissionDone == false)
 			yield return new WaitForSeconds (0.2f);
+		DownloadIcon(this.MissionId);
+		if(iconPrefab != null && iconPrefab.guiTexture.texture != null)
+		{
+			missionIcon.guiTexture.texture = iconPrefab.guiTexture.texture;
+		}
 		ShowDetailText();
 	}
 	
