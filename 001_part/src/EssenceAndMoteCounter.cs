@@ -18,6 +18,7 @@ public class EssenceAndMoteCounter : MonoBehaviour
     private float fTimer;
     private int collectedEssence;
     private int collectedMotes;
+    private bool initialDisplayShown;
 
     public static EssenceAndMoteCounter Instance 
     { 
@@ -58,8 +59,9 @@ public class EssenceAndMoteCounter : MonoBehaviour
         // The issue is that when a level starts, we don't have a total essence/mote count available
         // to us until after the level manager processes. However, the display will override
         // the count.
-        if (Time.frameCount == 1)
+        if (!initialDisplayShown)
         {
+            initialDisplayShown = true;
             UpdateEssenceDisplay();
             UpdateMoteDisplay();
         }
