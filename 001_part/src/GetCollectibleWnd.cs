@@ -26,7 +26,8 @@ public class GetCollectibleWnd : WindowBase
 		alterNumber = alter;
 		foreach (NumberAlter n in numberAlter)
 		{
-			n.Initialize();
+			if (n != null)
+				n.Initialize();
 		}
 		
 		Show = true;
@@ -65,7 +66,7 @@ public class GetCollectibleWnd : WindowBase
 			bool allHide = true;
 			foreach (NumberAlter n in numberAlter)
 			{
-				if (n.show)
+				if (n != null && n.show)
 				{
 					allHide = false;
 					break;
