@@ -13,6 +13,7 @@ public class InterClimb : InterObjectStay
 
     private bool isSpiked;
     private int oldLayer;
+    private bool oldLayerSaved;
 
 	public bool Spiked {
 		get { return isSpiked; }
@@ -42,8 +43,12 @@ public class InterClimb : InterObjectStay
         if (colliderObject != null)
         {
             // The previous layer is stored so Exit can restore it; a second Enter before an Exit
-            // would overwrite it with 9.
-            oldLayer = colliderObject.layer;
+            // keeps the layer that was stored first.
+            if (!oldLayerSaved)
+            {
+                oldLayer = colliderObject.layer;
+                oldLayerSaved = true;
+            }
             colliderObject.layer = 9;
         }
         base.Enter(inter);
@@ -59,6 +64,7 @@ public class InterClimb : InterObjectStay
         if(colliderObject != null)
         {
             colliderObject.layer = oldLayer;
+            oldLayerSaved = false;
         }
         base.Exit( inter );
     }
