@@ -930,6 +930,7 @@ public class InventorySystem : SystemBase<InventorySystem>
 	{ 
 		if (!eventHandlers.ContainsKey (id)) return;
 		eventHandlers[id] -= handler;
+		if (eventHandlers[id] == null) eventHandlers.Remove(id);
 	}
 	#endregion
 
