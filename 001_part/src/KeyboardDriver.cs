@@ -131,10 +131,8 @@ public class KeyboardDriver : BaseInputDriver
 			if (useMouseForCursor)
 			{
 				pos = Input.mousePosition;
-				// Scales the position by screen size and flips y so that it counts from the top of
-				// the screen.
-				pos.x = pos.x * Screen.width;
-				pos.y = Screen.height - pos.y * Screen.height;
+				// Flips y so that it counts from the top of the screen.
+				pos.y = Screen.height - pos.y;
 			}
 			
 			return pos;
