@@ -44,6 +44,7 @@ public class MissionRewardItem : MonoBehaviour
 	
 	private bool isOk = false;
 	private bool iconLoaded = false;
+	private string loadedIconName = null;
     // Use this for initialization
     void Start()
     {
@@ -77,10 +78,10 @@ public class MissionRewardItem : MonoBehaviour
 					}
 					else
 					{					
-						// The download is requested only once per item. The lookup below repeats
+						// The download is requested only once per icon name. The lookup below repeats
 						// every frame until an object with that name exists and carries a
 						// UIWidget.
-						if(!iconLoaded)
+						if(!iconLoaded || loadedIconName != iconName)
 						{
 							this.DownloadIcon(iconName);
 						}
@@ -152,5 +153,6 @@ public class MissionRewardItem : MonoBehaviour
 			instantiater.InstantiateItem("IconItemCreation", parameters);
 		}
 		this.iconLoaded = true;
+		this.loadedIconName = iconName;
 	}
 }
