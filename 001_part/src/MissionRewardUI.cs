@@ -152,9 +152,9 @@ public class MissionRewardUI : MonoBehaviour {
 						}
 						
 						++i;
-						// Stops after four rewards. CheckElement only guarantees three rows, so a
-						// fourth reward needs a fourth row in AllRewardItems.
-						if(i > 3)
+						// Stops after four rewards, or when AllRewardItems has no row left. CheckElement
+						// only guarantees three rows, so a fourth reward needs a fourth row.
+						if(i > 3 || i >= AllRewardItems.Length)
 							break;
 					}
                 }
