@@ -73,7 +73,7 @@ public class MissionSystem : SystemBase<MissionSystem>
                 // TryParse resets IntParser to 0 on failure, but missionId is only assigned on
                 // success, so a bad id leaves the default 0.
                 int IntParser = -1;
-                if (mission.Contains("id"))
+                if (mission.Contains("id") && mission["id"] != null)
                 {
                     if (int.TryParse(mission["id"].ToString(), out IntParser))
                     {
@@ -160,7 +160,7 @@ public class MissionSystem : SystemBase<MissionSystem>
             }   
             // The shared IntParser is overwritten by every TryParse, so each field is assigned
             // only inside its own successful branch.
-            if (goal.Contains("achieved") && int.TryParse(goal["achieved"].ToString(), out IntParser))
+            if (goal.Contains("achieved") && goal["achieved"] != null && int.TryParse(goal["achieved"].ToString(), out IntParser))
             {   
                 temp.achieved = IntParser;
             }
@@ -168,7 +168,7 @@ public class MissionSystem : SystemBase<MissionSystem>
             {   
                 temp.itemTypeId = IntParser;
             }
-            if (goal.Contains("quantity") && int.TryParse(goal["quantity"].ToString(), out IntParser))
+            if (goal.Contains("quantity") && goal["quantity"] != null && int.TryParse(goal["quantity"].ToString(), out IntParser))
             {   
                 temp.quantity = IntParser;
             }
@@ -196,7 +196,7 @@ public class MissionSystem : SystemBase<MissionSystem>
         foreach (JsonData reward in in_data)
         {
             MissionReward temp = new MissionReward();
-            if (reward.Contains("count") && int.TryParse(reward["count"].ToString(), out IntParser))
+            if (reward.Contains("count") && reward["count"] != null && int.TryParse(reward["count"].ToString(), out IntParser))
             {
                 temp.count = IntParser;
             }
