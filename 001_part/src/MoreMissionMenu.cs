@@ -190,10 +190,12 @@ public class MoreMissionMenu : MonoBehaviour {
 	/// </summary>
 	IEnumerator ShowMoreMissionIcons()
 	{
-		while(!isGetMissionsDone)
+		while(isShow && !isGetMissionsDone)
 		{
 			yield return new WaitForSeconds(0.2f);
 		}
+		if(!isShow)
+			yield break;
 		//separate more missions to pages
 		PageOfMissions.Clear();
 		int missionNumInOnePage = numOfBtnInOneLine * numOfLines;
