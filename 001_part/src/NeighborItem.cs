@@ -70,9 +70,7 @@ public class NeighborItem : MonoBehaviour {
 						{
 							MuseLog.Log("[Info] Try to destroy nest item:" + t.name);
 
-							// Destroys whatever object is found first by that name, which may
-							// differ from t when names repeat.
-							GameObject destroyGO = GameObject.Find (t.name);
+							GameObject destroyGO = t.gameObject;
 							Destroy (destroyGO);
 						}
 
@@ -83,7 +81,7 @@ public class NeighborItem : MonoBehaviour {
 
 							MuseLog.Log("[Info] Try to destroy loot item:" + l.name);
 
-							GameObject destroyGO = GameObject.Find (l.name);
+							GameObject destroyGO = l.gameObject;
 							Destroy (destroyGO);
 						}
 
