@@ -294,6 +294,8 @@ public partial class NestAnimalObject : MonoBehaviour
                 {
                     ++stackCounter;
                     retRenderer = FindRendererInChild(child.gameObject);
+                    if (retRenderer != null)
+                        break;
                 }
                 else
                 {
