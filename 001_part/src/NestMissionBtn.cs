@@ -332,7 +332,7 @@ public class NestMissionBtn : MonoBehaviour {
 		{
 			NestMissionMenu.Instance.moreMissionMenu.IsShow = true;
 		}
-		else if(!NestMissionMenu.Instance.GetMissionById(missionId).completed){
+		else if(NestMissionMenu.Instance.GetMissionById(missionId) != null && !NestMissionMenu.Instance.GetMissionById(missionId).completed){
 			DetailedMissionMenu.Instance.MissionId = missionId;
 			DetailedMissionMenu.Instance.IsShow = true;
 		}
