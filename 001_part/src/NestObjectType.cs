@@ -121,6 +121,9 @@ public partial class NestObjectType : InterObject {
                 if (in_renderer == null) {
                     stackCounter += 1;
                     in_renderer = FindRendererInChild(tempChild.gameObject);
+                    if (in_renderer != null) {
+                        break;
+                    }
                 } else {
                     stackCounter = 0;
                     break;
