@@ -243,9 +243,8 @@ public class NestSystem : SystemBase<NestSystem>
             }
 
             textChange = string.Empty;
-            // Throws if the reply lacks "plantedObjects", since Count is read without a Contains
-            // check.
-            if (data["plantedObjects"].Count > 0)
+            // Skipped if the reply lacks "plantedObjects".
+            if (data.Contains("plantedObjects") && data["plantedObjects"].Count > 0)
             {
                 MuseLog.Log("[Info] Renew the information in client.");
                 UpdatePlantedObjects(data["plantedObjects"]);
@@ -665,9 +664,8 @@ public class NestSystem : SystemBase<NestSystem>
 			}
 		#endregion
             
-            // This indexes "neighborCares" without the Contains check used above, so a reply
-            // without that field fails here.
-            if (data["neighborCares"].Count > 0)
+            // A reply without "neighborCares" does not show the neighbour care message.
+            if (data.Contains("neighborCares") && data["neighborCares"].Count > 0)
             {
                 NeighborCareMsg.Instance.IsShow = true;
             }
