@@ -496,6 +496,12 @@ public abstract class NuevoCharacterControl : ManagedCode
 		base.Start();
 		_animation.Enter(this);
 		_logic.Enter(this);
+
+		var names = _logic.callbackNames;
+		for (int i = 0, iMax = names.Count; i < iMax; ++i) {
+			CheckAnimationSignalRegistration(names[i]);
+		}
+
 		logicStateTransitionTime = Time.time;
 	}
 
