@@ -36,7 +36,11 @@ public abstract class OperationalLogicStrategy<ContextT> : NPCLogicStrategy<Cont
         context.wasInContact = (context.collisionFlags != CollisionFlags.None);
 
         // Calculate the direction towards the goal based on the goal type
-        if (context.goal.Relative)
+        if (context.goal == null)
+        {
+            context.desiredDirection = MathLib.V3Zero;
+        }
+        else if (context.goal.Relative)
         {
             // A relative goal's Motion is already a direction and is used unchanged.
             context.desiredDirection = context.goal.Motion;
@@ -123,7 +127,7 @@ public abstract class OperationalLogicStrategy<ContextT> : NPCLogicStrategy<Cont
 
         // The same detect radius decides both chasing and arrival; relative goals measure the
         // motion vector itself.
-        float deltaSq = (context.goal.Relative) ? context.goal.Motion.sqrMagnitude : (context.goal.Motion - context.lastPosition).sqrMagnitude;
+        float deltaSq = (context.goal == null) ? float.MaxValue : (context.goal.Relative) ? context.goal.Motion.sqrMagnitude : (context.goal.Motion - context.lastPosition).sqrMagnitude;
 
         // Only one event fires per step, in the order edge, goal reached, blocked.
         if ((context.movementFlags & NpcMoveFlags.Edge) != 0)
