@@ -493,7 +493,7 @@ public class JumpLogicStrategy<ContextT>     : FallLogicStrategy<ContextT>
 		context.soundManager.Play (SoundType.Jump, true);
 		// Platform horizontal speed is carried into the jump once, then platformVelocity is
 		// cleared so it is not added again.
-		context.horizontalVelocity += context.platformVelocity.x;
+		context.horizontalVelocity += context.platformVelocity.z;
 		context.platformVelocity = MathLib.V3Zero;
     }
     
