@@ -238,7 +238,7 @@ public abstract class PlayerLogicStrategy<ContextT> : LogicStrategy<ContextT>, I
 						SeeSawLogBehaviour log = context.contactingRigidbody.GetComponent<SeeSawLogBehaviour>();
 						if (log != null && context.currentSeeSaw != log)
 						{
-							context.nextPlatform = hit.rigidbody.gameObject;
+							context.nextPlatform = log.gameObject;
 							context.currentSeeSaw = log;
 						}
 					}
