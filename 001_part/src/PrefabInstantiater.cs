@@ -98,6 +98,7 @@ public class PrefabInstantiaterImp
     public GameObject CommonCreation(string prefabName, JsonData in_data)
     {
         MuseLog.Log("[Enter] PrefabInstantiaterImp::CommonCreation()");
+        bundleRoot = "Nest";
 
         // Get the item information from initialize data
         JsonData itemData = in_data;
