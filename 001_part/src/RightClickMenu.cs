@@ -3,10 +3,11 @@ using UnityEngine;
 public class RightClickMenu : MonoBehaviour
 {
 	/// <summary>
-	/// Static, so only the first instance to run records its position; later ones keep their zero
-	/// defaults.
+	/// Static; set once any instance has recorded its position. Each instance records its own
+	/// position.
 	/// </summary>
 	public static bool posSet = false;
+	bool instancePosSet = false;
 
 	Vector3 originalPos = Vector3.zero;
 	Vector3 selectedPos = Vector3.zero;
@@ -23,10 +24,11 @@ public class RightClickMenu : MonoBehaviour
 	{
 		if(NestObjectType.ableToSelectMenu)
 		{
-			if(!posSet)
+			if(!instancePosSet)
 			{
 				selectedPos = gameObject.transform.position + selectedOffset;
 				originalPos = gameObject.transform.position;
+				instancePosSet = true;
 				posSet = true;
 			}
 			
