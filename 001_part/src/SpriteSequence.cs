@@ -143,6 +143,14 @@ public class SpriteSequence : MuseBehaviour
 		
 	}
 
+	protected virtual void OnDestroy()
+	{
+		if ( materialInstance != null ) {
+			Destroy( materialInstance );
+			materialInstance = null;
+		}
+	}
+
 	/// <summary>
 	/// Each instance gets its own material copy so colour and offset changes do not touch the
 	/// shared material.
