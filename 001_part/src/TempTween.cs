@@ -39,11 +39,15 @@ public class TempTween : MuseBehaviour  {
 		_tween.Tick(Time.deltaTime);
 	}
 	public void FireInTheHole() {
-		// This requires an active player. targetRotation is never set, so it stays the default
-		// zero quaternion.
+		// This requires an active player. The target position is converted into the subject's
+		// local space, and the current local rotation is kept.
 		targetPosition = LevelManager.Instance.ActivePlayer.transform.position;
+		if (subject.parent != null) {
+			targetPosition = subject.parent.InverseTransformPoint(targetPosition);
+		}
 		
 		targetScale = transform.localScale;
+		targetRotation = subject.localRotation;
 		
 		TweenTo(targetPosition, targetScale, targetRotation);
 	}
