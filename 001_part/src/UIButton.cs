@@ -157,9 +157,9 @@ public class UIButton : UIButtonPart {
 			// Converts screen-normalised mouse coordinates into the root camera's viewport:
 			// subtract its rect origin, then divide by its size. Example: mouse at 0.6 with root
 			// at 0.5 and size 0.25 gives 0.4.
-			viewportPos -= myRoot.Position;
+			viewportPos -= new Vector2(myRoot.guiCam.rect.x, myRoot.guiCam.rect.y);
 			
-			Vector3 viewportPoint = new Vector3(viewportPos.x / myRoot.Scale.x, viewportPos.y / myRoot.Scale.y, 0);
+			Vector3 viewportPoint = new Vector3(viewportPos.x / myRoot.guiCam.rect.width, viewportPos.y / myRoot.guiCam.rect.height, 0);
 			// Points outside the camera's viewport are rejected before casting.
 			if(viewportPoint.x > 0 && viewportPoint.y > 0 && viewportPoint.x < 1 && viewportPoint.y < 1)
 			{

@@ -113,20 +113,21 @@ public class UIRoot : MonoBehaviour
         }
         
 		// When the camera rect is changed elsewhere, position and scale are read back from it.
-		// SetViewPortRect writes the anchor-offset corner, so for a non-LowerLeft anchor the
-		// stored position becomes that corner.
+		// The anchor offset that SetViewPortRect applied is added back, so the stored position
+		// stays at the anchor point.
 		if(prevRect != guiCam.rect)
 		{
 			prevRect = guiCam.rect;
+			Vector2 anchorFactor = AnchorFactor();
 			if(_positionSpace == Space.Pixel)
 			{
-				_position.x = guiCam.pixelRect.x;
-				_position.y = guiCam.pixelRect.y;
+				_position.x = guiCam.pixelRect.x + anchorFactor.x * guiCam.pixelRect.width;
+				_position.y = guiCam.pixelRect.y + anchorFactor.y * guiCam.pixelRect.height;
 			}
 			else
 			{
-				_position.x = guiCam.rect.x;
-				_position.y = guiCam.rect.y;
+				_position.x = guiCam.rect.x + anchorFactor.x * guiCam.rect.width;
+				_position.y = guiCam.rect.y + anchorFactor.y * guiCam.rect.height;
 			}
 	
 			if(_scaleSpace == Space.Pixel)
@@ -181,8 +182,8 @@ public class UIRoot : MonoBehaviour
         guiCamProjection[2, 0] = 0.0f;
         guiCamProjection[2, 1] = 0.0f;
         // The depth terms map the range from zNear 1 to zFar 20000 into clip depth.
-        guiCamProjection[2, 2] = -zNear / (zNear - zFar);
-        guiCamProjection[2, 3] = -1.0f / (zFar - zNear);
+        guiCamProjection[2, 2] = -2.0f / (zFar - zNear);
+        guiCamProjection[2, 3] = -(zFar + zNear) / (zFar - zNear);
 
         guiCamProjection[3, 0] = 0.0f;
         guiCamProjection[3, 1] = 0.0f;
@@ -279,6 +280,12 @@ public class UIRoot : MonoBehaviour
 		r.width = normalizedScale.x;
 		r.height = normalizedScale.y;
 		guiCam.rect = r;
+	}
+	
+	private Vector2 AnchorFactor()
+	{
+		int a = (int)_anchor;
+		return new Vector2((a % 3) * 0.5f, (2 - a / 3) * 0.5f);
 	}
 	
 	public float AspectRatio
@@ -401,13 +408,12 @@ public class UIRoot : MonoBehaviour
 							viewportPos.x = mousePos.x / Screen.width;
 							viewportPos.y = mousePos.y / Screen.height;
 							// Screen-normalised mouse is converted to this camera's viewport by
-							// subtracting Position and dividing by Scale, the same mapping
-							// UIButton.Rollover uses.
-							viewportPos -= Position;
+							// subtracting the camera rect's corner and dividing by its size.
+							viewportPos -= new Vector2(guiCam.rect.x, guiCam.rect.y);
 							
 							//TLDR: Generate a ray using the pixel coordinates normalized and adjusted for the 
 							//      normalized camera viewport dimensions.
-							Vector3 viewportPoint = new Vector3(viewportPos.x / Scale.x, viewportPos.y / Scale.y, 0);
+							Vector3 viewportPoint = new Vector3(viewportPos.x / guiCam.rect.width, viewportPos.y / guiCam.rect.height, 0);
 							
 							Ray ray = GUICamera.ViewportPointToRay(viewportPoint);
                     		RaycastHit rayInfo;
