@@ -32,7 +32,7 @@ public struct UserKey {
     /// </summary>
     /// <param name="UniverseKey">The universe the user resides in</param>
     /// <param name="UserId">User's id</param>
-    public UserKey (uint UniverseKey, ulong UserId) {
+    public UserKey (uint UniverseKey, ulong UserId) : this () {
         this.UniverseKey = UniverseKey;
         this.UserId = UserId;
     }
