@@ -75,11 +75,11 @@ public static class WidgetExtensionMethods {
     
     public static Vector2 ToPixelPosition (this Vector2 screenSpace, Vector2 screenDimensions)
     {
-        // Subtracts from Screen.height even when other dimensions are passed, so the camera
-        // overload mixes camera width with screen height.
+        // Subtracts from the given height, so the camera overload uses the camera's width and
+        // height together.
         return new Vector2 (
             screenSpace.x * screenDimensions.x,
-            Screen.height - screenSpace.y * screenDimensions.y
+            screenDimensions.y - screenSpace.y * screenDimensions.y
         );
     }
     
