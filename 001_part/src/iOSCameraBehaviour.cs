@@ -83,8 +83,11 @@ public class iOSCameraBehaviour : MuseBehaviour
 			
 			Rect pixelrect = new Rect(0, 0, viewportWidth, viewportHeight);
 			
-			backgroundCamera.pixelRect = pixelrect;
-            this.mainCamera.pixelRect = pixelrect;
+			if (dimensionsValid)
+			{
+				backgroundCamera.pixelRect = pixelrect;
+				this.mainCamera.pixelRect = pixelrect;
+			}
 
             renderPlane.transform.localScale = new Vector3(rtw, rth, 1);
             // The plane is texture-sized and shifted so its lower-left viewport part sits centered
