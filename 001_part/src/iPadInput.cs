@@ -60,6 +60,7 @@ public class iPadInput : ManagedCode
     protected override void Start()
     {
         base.Start();
+        instance = this;
         // The whole control set starts hidden, children included.
         gameObject.SetActiveRecursively(false);
     }
