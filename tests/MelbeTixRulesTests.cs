@@ -54,7 +54,7 @@ public class MelbeTixRulesTests
 		Assert.Null(failed.Result);
 
 		Assert.Null(MuseResponse.Parse("<html>502</html>"));
-		Assert.Null(MuseResponse.Parse("{\"success\":true}"));
+		Assert.True(MuseResponse.Parse("{\"success\":true}").Success);
 		Assert.Equal(42L, MuseResponse.Parse("{\"success\":true,\"errorCode\":0,\"result\":42}").GetResultAsLong());
 		Assert.True(MuseResponse.Parse("{\"success\":true,\"errorCode\":0,\"result\":true}").GetResultAsBoolean());
 	}

@@ -86,7 +86,10 @@ namespace MelbeTix
 				IDictionary json = (IDictionary) JsonConvert.Import(result);
 				
 				MuseResponse response = new MuseResponse();
-				response.errorCode = json["errorCode"].ToString();
+				if (json["errorCode"] != null) 
+				{
+					response.errorCode = json["errorCode"].ToString();
+				}
 				
 				if (json["errorMessage"] != null) 
 				{
