@@ -33,9 +33,7 @@ namespace MelbeTix{
 				request.AddField("mode", mode);
 			}
 			if(gameRoomId > 0){
-				// gameRoomId is sent as a float, so ids above 2^24 (16,777,216) lose precision;
-				// for example 16,777,217 arrives as 16,777,216.
-				request.AddField("gameRoomId", (float)gameRoomId);
+				request.AddField("gameRoomId", gameRoomId.ToString());
 			}
 			return request.Send();
 		}
@@ -53,9 +51,8 @@ namespace MelbeTix{
 
 		public static void UpdateScore(long scoreEntryId, int score){
 			MuseRequest request = new MuseRequest("game/updateScore.do");
-			// The score entry id goes out under the "gamerId" field and as a float, so large ids
-			// are rounded the same way as gameRoomId.
-			request.AddField("gamerId", (float)scoreEntryId);
+			// The score entry id goes out under the "gamerId" field as its full decimal text.
+			request.AddField("gamerId", scoreEntryId.ToString());
 			request.AddField("score", score.ToString());
 			request.Send();
 		}
