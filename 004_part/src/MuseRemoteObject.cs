@@ -49,7 +49,7 @@ public class MuseRemoteObject : MonoBehaviour {
 	IEnumerator Start() {
 		if (manager == null) {
 			MuseRemoteObjectManager mgr = MuseRemoteObjectManager.Instance;
-			if (mgr != null && !mgr.IsInitialized) {
+			while (mgr != null && !mgr.IsInitialized) {
 				yield return 0;
 			}
 			if (mgr != null) {
