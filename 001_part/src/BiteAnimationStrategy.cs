@@ -31,7 +31,7 @@ public class BiteAnimationStrategy : FallAnimationStrategy<BiteyCharacterControl
 	{
 		base.DoAnimation(context);
 		// The hang animation fades in during the last 0.1 seconds of the grab timer.
-		if (context.timers["biteyBiteGrab"].Remaining < 0.1f)
+		if (context.timers[BiteLogicStrategy.BITE_GRAB_TIMER].Remaining < 0.1f)
 		{
 			context.animations.BlendAnimation(AnimType.BiteHang, 1f, 4f);
 		}

@@ -66,6 +66,6 @@ public class DifficultyMenu : MonoBehaviour {
 		// difficulty.
 		gameObject.SetActiveRecursively(false);
 		LoadingMenu.LevelToLoad = FirstLevel; 
-		Application.LoadLevel("LoadingMenu");
+		Application.LoadLevel(LoadingMenu.LOAD_MENU_NAME);
 	}
 }

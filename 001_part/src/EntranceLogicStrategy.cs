@@ -9,7 +9,7 @@ public class EntranceLogicStrategy<ContextT>: ScriptedSequenceStrategy<ContextT>
   protected EntranceLogicStrategy()
   {
     // Registers the handler for the entrance-done animation event once per shared instance.
-    AddAnimationSignal("CHARACTER_ENTRANCE_DONE", EntranceDone);
+    AddAnimationSignal(AnimationSignalNames.ENTRANCE_DONE, EntranceDone);
   }
   
   public static readonly EntranceLogicStrategy<ContextT> Instance = new EntranceLogicStrategy<ContextT>();

@@ -9,7 +9,7 @@ public class ExitLogicStrategy<ContextT>: ScriptedSequenceStrategy<ContextT> whe
   protected ExitLogicStrategy()
   {
     // Registers the handler for the exit-done animation event once per shared instance.
-    AddAnimationSignal("CHARACTER_EXIT_DONE", ExitDone);
+    AddAnimationSignal(AnimationSignalNames.EXIT_DONE, ExitDone);
   }
   
   public static readonly ExitLogicStrategy<ContextT> Instance = new ExitLogicStrategy<ContextT>();

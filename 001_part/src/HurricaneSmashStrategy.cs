@@ -6,8 +6,8 @@ using UnityEngine;
 public class HurricaneSmashStrategy : FalconLogicStrategy {
     public const string FALCON_GUST_TIMER = "falconGustTimer";
 	protected HurricaneSmashStrategy () {
-		AddAnimationSignal("BOSS_FALCON_SMASH", FalconSmash);
-		AddAnimationSignal("BOSS_FALCON_SMASH_DONE", FalconSmashDone);
+		AddAnimationSignal(AnimationSignalNames.FALCON_SMASH, FalconSmash);
+		AddAnimationSignal(AnimationSignalNames.FALCON_SMASH_DONE, FalconSmashDone);
 	}
 	
 	public static readonly HurricaneSmashStrategy Instance = new HurricaneSmashStrategy();

@@ -85,7 +85,7 @@ public class LevelCompleteMenu : MonoBehaviour
 		{
 			PauseMenu.Instance.Resume();
 			LoadingMenu.LevelToLoad = startMenuLevel;
-			Application.LoadLevel("LoadingMenu");
+			Application.LoadLevel(LoadingMenu.LOAD_MENU_NAME);
 		}
 	}
 	

@@ -113,7 +113,7 @@ public class LevelSelectMenu : MonoBehaviour {
             LoadingMenu.LevelToLoad = null;
             LoadingMenu.LevelString = str;
             gameObject.SetActiveRecursively(false);
-            Application.LoadLevel("LoadingMenu");
+            Application.LoadLevel(LoadingMenu.LOAD_MENU_NAME);
             return;
         }
         if (level2Button == btn && !level2Lock.active) {
@@ -125,7 +125,7 @@ public class LevelSelectMenu : MonoBehaviour {
             LoadingMenu.LevelToLoad = null;
             LoadingMenu.LevelString = str;
             gameObject.SetActiveRecursively(false);
-            Application.LoadLevel("LoadingMenu");
+            Application.LoadLevel(LoadingMenu.LOAD_MENU_NAME);
             return;
         }
         if (level3Button == btn && !level3Lock.active) {
@@ -137,7 +137,7 @@ public class LevelSelectMenu : MonoBehaviour {
             LoadingMenu.LevelToLoad = null;
             LoadingMenu.LevelString = str;
             gameObject.SetActiveRecursively(false);
-            Application.LoadLevel("LoadingMenu");
+            Application.LoadLevel(LoadingMenu.LOAD_MENU_NAME);
             return;
         }
 
@@ -149,13 +149,13 @@ public class LevelSelectMenu : MonoBehaviour {
                 LoadingMenu.LevelToLoad = null;
                 LoadingMenu.LevelString = str;
                 gameObject.SetActiveRecursively(false);
-                Application.LoadLevel("LoadingMenu");
+                Application.LoadLevel(LoadingMenu.LOAD_MENU_NAME);
             } else if (s_iWorldNumber == 5) {
                 string str = "boss02b_01";
                 LoadingMenu.LevelToLoad = null;
                 LoadingMenu.LevelString = str;
                 gameObject.SetActiveRecursively(false);
-                Application.LoadLevel("LoadingMenu");
+                Application.LoadLevel(LoadingMenu.LOAD_MENU_NAME);
             }
         }
     }

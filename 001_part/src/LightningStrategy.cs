@@ -6,8 +6,8 @@ using System.Collections;
 /// </summary>
 public class LightningStrategy : FalconLogicStrategy {
 	protected LightningStrategy () {
-		AddAnimationSignal("BOSS_FALCON_SUMMON", SummonLightning);
-		AddAnimationSignal("BOSS_FALCON_SUMMON_DONE", SummonLightningDone);
+		AddAnimationSignal(AnimationSignalNames.FALCON_SUMMON, SummonLightning);
+		AddAnimationSignal(AnimationSignalNames.FALCON_SUMMON_DONE, SummonLightningDone);
 		
 	}
 	

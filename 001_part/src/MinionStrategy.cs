@@ -5,8 +5,8 @@ using UnityEngine;
 /// </summary>
 public class MinionStrategy : FalconLogicStrategy {
 	protected MinionStrategy () {
-		AddAnimationSignal("BOSS_FALCON_SPAWN", SpawnMinions);
-		AddAnimationSignal("BOSS_FALCON_SPAWN_DONE", SpawnMinionsDone);
+		AddAnimationSignal(AnimationSignalNames.FALCON_SPAWN, SpawnMinions);
+		AddAnimationSignal(AnimationSignalNames.FALCON_SPAWN_DONE, SpawnMinionsDone);
 	}
 	
 	public static readonly MinionStrategy Instance = new MinionStrategy();

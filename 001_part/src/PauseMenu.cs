@@ -146,7 +146,7 @@ public class PauseMenu : MuseBehaviour
 			// start with time stopped.
 			Resume();
 			LoadingMenu.LevelToLoad = startMenuLevel;
-			Application.LoadLevel("LoadingMenu");
+			Application.LoadLevel(LoadingMenu.LOAD_MENU_NAME);
 		}
 		else if (skipCutsceneButton == btn)
 		{

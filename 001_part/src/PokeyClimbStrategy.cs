@@ -11,7 +11,7 @@ public class PokeyClimbStrategy : ClimbLogicStrategy<PokeyCharacterControl>
 
     protected PokeyClimbStrategy()
     {
-        AddAnimationSignal("CHARACTER_POKEY_SPAWN_SPIKE", PokeySpawnSpike);
+        AddAnimationSignal(AnimationSignalNames.POKEY_SPAWN_SPIKE, PokeySpawnSpike);
     }
 
     public override void Enter(PokeyCharacterControl context)

@@ -52,7 +52,7 @@ public class ResumeNewGameMenu : MonoBehaviour {
             // Set before the scene change so that the LevelManager static carries the resume flag
             // into the loaded level.
             LevelManager.GameResumed = true;
-            Application.LoadLevel("LoadingMenu");
+            Application.LoadLevel(LoadingMenu.LOAD_MENU_NAME);
             return;
         }
         if (chapterButton == btn) {

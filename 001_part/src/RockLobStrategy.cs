@@ -5,9 +5,9 @@ using UnityEngine;
 /// </summary>
 public class RockLobStrategy : TroutThrowsRock {
 	protected RockLobStrategy () {
-		AddAnimationSignal("BOSS_TROUT_LOB_GRAB", TroutGrabbedRock);
-		AddAnimationSignal("BOSS_TROUT_LOB_THROW", TroutThrewRock);
-		AddAnimationSignal("BOSS_TROUT_LOB_DONE", TroutThrowDone);
+		AddAnimationSignal(AnimationSignalNames.TROUT_LOB_GRAB, TroutGrabbedRock);
+		AddAnimationSignal(AnimationSignalNames.TROUT_LOB_THROW, TroutThrewRock);
+		AddAnimationSignal(AnimationSignalNames.TROUT_LOB_DONE, TroutThrowDone);
 	}
 	
 	public static readonly RockLobStrategy Instance = new RockLobStrategy();

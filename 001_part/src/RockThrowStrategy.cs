@@ -5,9 +5,9 @@ using UnityEngine;
 /// </summary>
 public class RockThrowStrategy : TroutThrowsRock {
 	protected RockThrowStrategy () {
-		AddAnimationSignal("BOSS_TROUT_THROW_GRAB", TroutGrabbedRock);
-		AddAnimationSignal("BOSS_TROUT_THROW_THROW", TroutThrewRock);
-		AddAnimationSignal("BOSS_TROUT_THROW_DONE", TroutThrowDone);
+		AddAnimationSignal(AnimationSignalNames.TROUT_THROW_GRAB, TroutGrabbedRock);
+		AddAnimationSignal(AnimationSignalNames.TROUT_THROW_THROW, TroutThrewRock);
+		AddAnimationSignal(AnimationSignalNames.TROUT_THROW_DONE, TroutThrowDone);
 	}
 	
 	public static readonly RockThrowStrategy Instance = new RockThrowStrategy();

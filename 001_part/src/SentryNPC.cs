@@ -208,7 +208,7 @@ public class SpiderAttackStrategy : ActivatedLogicStrategy<SpiderControl> {
 
         // The grab timer can expire during the drop, and the player is thrown without waiting for
         // the retreat.
-        if ( context.timers["grabTimer"].FinishedThisFixedUpdate ) { context.ThrowGrabbedPlayer(); }
+        if ( context.timers[SpiderControl.GRAB_TIMER].FinishedThisFixedUpdate ) { context.ThrowGrabbedPlayer(); }
 
         context.UpdateDropLine();
     }

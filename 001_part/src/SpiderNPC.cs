@@ -118,7 +118,7 @@ public class SpiderRetreatStrategy : NonOperationalLogicStrategy<SpiderControl> 
             }
         }
 
-        if ( context.timers["grabTimer"].FinishedThisFixedUpdate ) {
+        if ( context.timers[SpiderControl.GRAB_TIMER].FinishedThisFixedUpdate ) {
             context.ThrowGrabbedPlayer();
             context.logicStrategy = context.initialLogic;
         }

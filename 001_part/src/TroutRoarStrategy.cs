@@ -6,7 +6,7 @@ using UnityEngine;
 public class TroutRoarStrategy : TroutLogicStrategy {
 	
 	protected TroutRoarStrategy () {
-		AddAnimationSignal("BOSS_TROUT_ROAR_DONE", TroutRoarDone);
+		AddAnimationSignal(AnimationSignalNames.TROUT_ROAR_DONE, TroutRoarDone);
 	}
 	
 	public static readonly TroutRoarStrategy Instance = new TroutRoarStrategy();

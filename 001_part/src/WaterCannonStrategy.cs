@@ -6,10 +6,10 @@ using UnityEngine;
 public class WaterCannonStrategy : TroutLogicStrategy {
 	
 	protected WaterCannonStrategy () {
-        AddAnimationSignal("BOSS_TROUT_DRINK_DONE", TroutDrinkDone);
-        AddAnimationSignal("BOSS_TROUT_WSHOT_FIRE", TroutShotFire);
-        AddAnimationSignal("BOSS_TROUT_WSHOT_DONE", TroutShotDone);
-        AddAnimationSignal("BOSS_TROUT_STAND_DONE", TroutStandDone);
+        AddAnimationSignal(AnimationSignalNames.TROUT_DRINK_DONE, TroutDrinkDone);
+        AddAnimationSignal(AnimationSignalNames.TROUT_WSHOT_FIRE, TroutShotFire);
+        AddAnimationSignal(AnimationSignalNames.TROUT_WSHOT_DONE, TroutShotDone);
+        AddAnimationSignal(AnimationSignalNames.TROUT_STAND_DONE, TroutStandDone);
 		
 	}
 	
