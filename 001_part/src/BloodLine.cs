@@ -64,7 +64,7 @@ public class BloodLine : UnityEngine.MonoBehaviour {
         if (!this.initError) {
             if (this.startUpdate) {
                 this.timer += UnityEngine.Time.deltaTime;
-                float num = 0f;
+                float blockWidth = 0f;
                 if (this.maxBlood > 0f) {
                     // Within ristrict the value snaps to target and easing stops; without it the
                     // growing step would overshoot back and forth.
@@ -83,14 +83,14 @@ public class BloodLine : UnityEngine.MonoBehaviour {
                     }
                     // Width scales with current/max, e.g. 50/100 of a 200 frame is 100; it is
                     // capped at the frame width but not kept above zero.
-                    num = this.frameSizeWidth * this.currentBlood / this.maxBlood;
-                    if (num >= this.frameSizeWidth) {
-                        num = this.frameSizeWidth;
+                    blockWidth = this.frameSizeWidth * this.currentBlood / this.maxBlood;
+                    if (blockWidth >= this.frameSizeWidth) {
+                        blockWidth = this.frameSizeWidth;
                     }
                 }
                 // Block is inset one pixel top and bottom inside the frame; with maxBlood at zero
                 // its width is 0.
-                this.bloodBlock.guiTexture.pixelInset = new UnityEngine.Rect(this.posInScreen.x, this.posInScreen.y + 1f, num, this.frameSizeHeight - 2f);
+                this.bloodBlock.guiTexture.pixelInset = new UnityEngine.Rect(this.posInScreen.x, this.posInScreen.y + 1f, blockWidth, this.frameSizeHeight - 2f);
                 this.bloodFrame.guiTexture.pixelInset = new UnityEngine.Rect(this.posInScreen.x, this.posInScreen.y, this.frameSizeWidth, this.frameSizeHeight);
                 return;
             }

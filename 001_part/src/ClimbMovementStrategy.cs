@@ -19,7 +19,7 @@ public class ClimbMovementStrategy<ContextT> : MovementStrategy<ContextT> where 
     }
 
     public override void CalculateVelocity( ContextT context ) {
-        // The value -12 is a bitmask with every layer set except layers 0 and 1.
+        // The value -12 is a bitmask with every layer set except layers 0, 1 and 3.
         int layerMask = -12;
 		var other = Physics.OverlapSphere( context.transform.position,
                 context.characterController.radius * 1.2f, layerMask );

@@ -449,7 +449,7 @@ public class NpcController : ManagedCode
 	protected void UpdateClimb()
 	{
 		selected = MovementMode.Climb;
-		// Bitmask of -12 excludes layers 2 and 3 and keeps all others.
+		// Bitmask of -12 excludes layers 0, 1 and 3 and keeps all others.
 		int climbMask = -12;
 		// Needs a CharacterController; this uses myController without the null check that Move
 		// has.

@@ -153,11 +153,11 @@ public class PokeyCharacterControl : PlayerCharacterControl
 		base.DoAttack();
 		// Fires one spike per spawn point, each launched along its own up axis.
 		int i = 0;
-		int num = this.spawnPoints.Length;
-		while (i < num)
+		int spawnCount = this.spawnPoints.Length;
+		while (i < spawnCount)
 		{
-			GameObject gameObject = this.CreateSpike(i);
-			gameObject.GetComponent<Rigidbody>().velocity = gameObject.transform.up * this.shotForce;
+			GameObject spike = this.CreateSpike(i);
+			spike.GetComponent<Rigidbody>().velocity = spike.transform.up * this.shotForce;
 			i++;
 		}
 	}

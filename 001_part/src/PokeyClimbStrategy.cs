@@ -65,19 +65,19 @@ public class PokeyClimbStrategy : ClimbLogicStrategy<PokeyCharacterControl>
             context.spikeRegion = context.playerObject.ActOn<InterSpikeRegion>();
             if (context.spikeRegion != null)
             {
-                Vector3 vector = context.characterController.transform.position;
-                Vector3 vector2 = vector;
+                Vector3 playerPosition = context.characterController.transform.position;
+                Vector3 climbPoint = playerPosition;
                 float y = context.playerObject.TypeData.climbOffset.y;
                 // Requires BottomY <= y and y + 1.5 <= TopY. With BottomY 0 and TopY 10, y must
                 // lie in [0, 8.5].
-                if (vector.y < context.spikeRegion.BottomY || vector.y + 1.5f > context.spikeRegion.TopY)
+                if (playerPosition.y < context.spikeRegion.BottomY || playerPosition.y + 1.5f > context.spikeRegion.TopY)
                 {
                     return false;
                 }
                 // The climb offset is removed before snapping to a slot.
-                vector2.y -= y;
-                vector2 = context.spikeRegion.ClosestSlottedPosition(vector2);
-                int slotForPosition = context.spikeRegion.GetSlotForPosition(vector2);
+                climbPoint.y -= y;
+                climbPoint = context.spikeRegion.ClosestSlottedPosition(climbPoint);
+                int slotForPosition = context.spikeRegion.GetSlotForPosition(climbPoint);
                 if (slotForPosition == -1)
                 {
                     return false;
@@ -97,11 +97,11 @@ public class PokeyClimbStrategy : ClimbLogicStrategy<PokeyCharacterControl>
                     if (context.activeSpike != null)
                     {
                         Vector3 position = context.activeSpike.position;
-                        float num = position.y + y;
-                        float num2 = position.y + 0.9f;
+                        float gripY = position.y + y;
+                        float nextSpikeY = position.y + 0.9f;
                         // Both the grip height (spike y + climbOffset.y) and the spike one step up
                         // (y + 0.9) must fit inside the region.
-                        if (num < context.spikeRegion.BottomY || num2 > context.spikeRegion.TopY)
+                        if (gripY < context.spikeRegion.BottomY || nextSpikeY > context.spikeRegion.TopY)
                         {
                             return false;
                         }
@@ -114,14 +114,14 @@ public class PokeyClimbStrategy : ClimbLogicStrategy<PokeyCharacterControl>
                 // one step above for the second spike.
                 if (context.isCollide && context.spikeRegion.climbRigidbody == context.contactingRigidbody)
                 {
-                    Vector3 vector3 = vector2;
-                    vector3.y += 0.9f;
-                    int slotForPosition2 = context.spikeRegion.GetSlotForPosition(vector3);
+                    Vector3 pointAbove = climbPoint;
+                    pointAbove.y += 0.9f;
+                    int slotForPosition2 = context.spikeRegion.GetSlotForPosition(pointAbove);
                     if (slotForPosition2 == -1)
                     {
                         return false;
                     }
-                    context.initialClimbPoint = vector2;
+                    context.initialClimbPoint = climbPoint;
                     context.pokeyNativeClimb = true;
                     return true;
                 }
