@@ -43,7 +43,6 @@ public class MissionRewardItem : MonoBehaviour
 	public float iconSize = 41f;
 	
 	private bool isOk = false;
-	private bool iconLoaded = false;
 	private string loadedIconName = null;
     // Use this for initialization
     void Start()
@@ -81,7 +80,7 @@ public class MissionRewardItem : MonoBehaviour
 						// The download is requested only once per icon name. The lookup below repeats
 						// every frame until an object with that name exists and carries a
 						// UIWidget.
-						if(!iconLoaded || loadedIconName != iconName)
+						if(loadedIconName != iconName)
 						{
 							this.DownloadIcon(iconName);
 						}
@@ -136,7 +135,7 @@ public class MissionRewardItem : MonoBehaviour
 	
 	/// <summary>
 	/// The instance is created off screen at -1000, so only its material texture is used.
-	/// iconLoaded is set even when the object already existed.
+	/// loadedIconName is set even when the object already existed.
 	/// </summary>
 	private void DownloadIcon(string iconName)
 	{
@@ -152,7 +151,6 @@ public class MissionRewardItem : MonoBehaviour
 			};
 			instantiater.InstantiateItem("IconItemCreation", parameters);
 		}
-		this.iconLoaded = true;
 		this.loadedIconName = iconName;
 	}
 }
