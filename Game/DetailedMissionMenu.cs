@@ -196,15 +196,6 @@ public class DetailedMissionMenu : MonoBehaviour
 					
 					StartCoroutine(ShowMissionDetails());
 					MoreMissionCloseBtn.Instance.IsShow = true;
-					
-					// The icon must be located or instantiated before its texture is read on the
-					// next line. iconPrefab may still be null if the mission data has not arrived.
-					DownloadIcon(this.MissionId);
-				
-					if(iconPrefab != null && iconPrefab.guiTexture.texture != null)
-					{
-						missionIcon.guiTexture.texture = iconPrefab.guiTexture.texture;
-					}
 				
 					// The icon is aligned with the first button slot of MoreMissionMenu, so both
 					// menus share that menu's edge values.
@@ -273,8 +264,9 @@ public class DetailedMissionMenu : MonoBehaviour
 	
 	private IEnumerator ShowMissionDetails()
 	{	
-		// Polls every 0.2 s until the mission data is marked as received. If the flag is never
-		// set, the coroutine keeps running and the text never appears.
+		// Polls every 0.2 s until the mission data is marked as received; the icon is located or
+		// instantiated only then. If the flag is never set, the coroutine keeps running and the
+		// icon and text never appear.
 		while(isGetMissionDone == false)
 			yield return new WaitForSeconds (0.2f);
 		DownloadIcon(this.MissionId);
