@@ -313,10 +313,7 @@ public abstract class NuevoCharacterControl : ManagedCode
 		if (_nextLogic != null) {
 			PerformStrategyTransition();
 
-			var names = _logic.callbackNames;
-			for (int i = 0, iMax = names.Count; i < iMax; ++i) {
-				CheckAnimationSignalRegistration(names[i]);
-			}
+			CheckLogicSignalRegistrations();
 
 			_innerTransition = false;
 			_nextLogic = null;
@@ -380,6 +377,14 @@ public abstract class NuevoCharacterControl : ManagedCode
     {
         if (!animCallbacks.RespondsToSignal(signalName))
             animCallbacks.Subscribe(signalName, AnimationSignalReceived);
+	}
+
+	private void CheckLogicSignalRegistrations()
+	{
+		var names = _logic.callbackNames;
+		for (int i = 0, iMax = names.Count; i < iMax; ++i) {
+			CheckAnimationSignalRegistration(names[i]);
+		}
 	}
 
     public bool interrupted
@@ -496,12 +501,7 @@ public abstract class NuevoCharacterControl : ManagedCode
 		base.Start();
 		_animation.Enter(this);
 		_logic.Enter(this);
-
-		var names = _logic.callbackNames;
-		for (int i = 0, iMax = names.Count; i < iMax; ++i) {
-			CheckAnimationSignalRegistration(names[i]);
-		}
-
+		CheckLogicSignalRegistrations();
 		logicStateTransitionTime = Time.time;
 	}
 
