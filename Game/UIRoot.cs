@@ -118,16 +118,16 @@ public class UIRoot : MonoBehaviour
 		if(prevRect != guiCam.rect)
 		{
 			prevRect = guiCam.rect;
-			Vector2 anchorFactor = AnchorFactor();
+			Vector2 offset = AnchorOffset(new Vector2(guiCam.rect.width, guiCam.rect.height));
 			if(_positionSpace == Space.Pixel)
 			{
-				_position.x = guiCam.pixelRect.x + anchorFactor.x * guiCam.pixelRect.width;
-				_position.y = guiCam.pixelRect.y + anchorFactor.y * guiCam.pixelRect.height;
+				_position.x = guiCam.pixelRect.x - offset.x * Screen.width;
+				_position.y = guiCam.pixelRect.y - offset.y * Screen.height;
 			}
 			else
 			{
-				_position.x = guiCam.rect.x + anchorFactor.x * guiCam.rect.width;
-				_position.y = guiCam.rect.y + anchorFactor.y * guiCam.rect.height;
+				_position.x = guiCam.rect.x - offset.x;
+				_position.y = guiCam.rect.y - offset.y;
 			}
 	
 			if(_scaleSpace == Space.Pixel)
@@ -212,7 +212,6 @@ public class UIRoot : MonoBehaviour
 	
 	private void SetViewPortRect()
 	{
-		Vector2 offset = MathLib.V2Zero;
 		Vector2 normalizedScale = _scale;
 		
 		if(_scaleSpace == Space.Pixel)
@@ -221,6 +220,30 @@ public class UIRoot : MonoBehaviour
 			normalizedScale.y /= Screen.height;
 		}
 		
+		Vector2 offset = AnchorOffset(normalizedScale);
+
+		Vector2 normalizedPos = _position;
+		if(_positionSpace == Space.Pixel)
+		{
+			// Pixel values are converted with Screen size, not camera size, so the rect is in
+			// full-screen viewport units.
+			normalizedPos.x /= Screen.width;
+			normalizedPos.y /= Screen.height;
+		}
+		
+		normalizedPos += offset;
+		
+		Rect r = guiCam.pixelRect;
+		r.x = normalizedPos.x;
+		r.y = normalizedPos.y;
+		r.width = normalizedScale.x;
+		r.height = normalizedScale.y;
+		guiCam.rect = r;
+	}
+	
+	private Vector2 AnchorOffset(Vector2 normalizedScale)
+	{
+		Vector2 offset = MathLib.V2Zero;
 		// The anchor sets which corner or edge of the rect sits at _position. Example:
 		// MiddleCenter with scale 0.5 gives offset -0.25 on both axes.
 		switch(_anchor)
@@ -262,30 +285,7 @@ public class UIRoot : MonoBehaviour
 			offset.y = 0;
 			break;
 		}
-		
-		Vector2 normalizedPos = _position;
-		if(_positionSpace == Space.Pixel)
-		{
-			// Pixel values are converted with Screen size, not camera size, so the rect is in
-			// full-screen viewport units.
-			normalizedPos.x /= Screen.width;
-			normalizedPos.y /= Screen.height;
-		}
-		
-		normalizedPos += offset;
-		
-		Rect r = guiCam.pixelRect;
-		r.x = normalizedPos.x;
-		r.y = normalizedPos.y;
-		r.width = normalizedScale.x;
-		r.height = normalizedScale.y;
-		guiCam.rect = r;
-	}
-	
-	private Vector2 AnchorFactor()
-	{
-		int a = (int)_anchor;
-		return new Vector2((a % 3) * 0.5f, (2 - a / 3) * 0.5f);
+		return offset;
 	}
 	
 	public float AspectRatio
