@@ -293,6 +293,12 @@ public class BagBehavior : MonoBehaviour {
     /// </summary>
     void Update() {
         if (!drag) {
+            if (sliding) {
+                // A scroll button's press moves the snap target one icon back or on, within the
+                // list's scroll range.
+                targetIdx = (int)Mathf.Clamp(targetIdx + (slideRight ? -1 : 1), 0, itemCount - countPerWin);
+                sliding = false;
+            }
             // Distance to the snap target; slides at slideSpeed per second and clamps so it never
             // overshoots.
             float move = -slidePos - targetIdx * iconWidth;

@@ -105,7 +105,11 @@ public class CreavureState {
 		get {
 			return _active;
 		} set {
-			// Every set notifies the manager, even when the value is unchanged.
+			// Every set notifies the manager, even when the value is unchanged. Turning a state on
+			// cancels a countdown left from before; a timed activation starts its own after this.
+			if (value) {
+				timedDeactivation = false;
+			}
 			_active = value;
 			OnStateChange();
 		}

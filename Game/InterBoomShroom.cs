@@ -44,12 +44,11 @@ public class InterBoomShroom : InterObject
                     {
                         attackEffect.StartEffects();
                     }
-                }
 
-                // Unlike the contact branch, this runs for any attack, not only Zappy's.
-                canStop = false;
-                effectTimer = 0.0f;
-                running = true;
+                    canStop = false;
+                    effectTimer = 0.0f;
+                    running = true;
+                }
             }
         }
         if (respondOnContact)//stamp

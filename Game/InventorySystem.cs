@@ -319,9 +319,8 @@ public class InventorySystem : SystemBase<InventorySystem>
 
 				string myItemNameKey = "_id:" + id.ToString() + "_itemId:" + plantItemLevel.ToString();
 				
-				// Dictionary.Add throws on a zone id already present, which also falls into the
-				// catch below.
-				itemIsPut.Add(plantZoneId, myItemNameKey);	
+				// A zone planted again takes the new object's key.
+				itemIsPut[plantZoneId] = myItemNameKey;	
 
 				if ( NestMenu.PlantZoneItemMap.ContainsKey("_PlantZone:" + plantZoneId) )
 				{

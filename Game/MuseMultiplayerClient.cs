@@ -392,9 +392,8 @@ public partial class MuseMultiplayerClient : MonoBehaviour
 			lobbies.Remove(roomId);
 			UpdateLobbyArray();
 		}
-		// If roomId was unknown, d stays null and this fires whenever the client is in no lobby,
-		// which also raises onSystemError.
-		if(currentLobby == d)
+		// A room that was not a known lobby leaves d null and is not the current lobby.
+		if(d != null && currentLobby == d)
 		{
 			Debug.LogError("Current lobby was deleted by the server!");
 			if(onSystemError != null) onSystemError("Current lobby was deleted by the server.", null);

@@ -26,7 +26,8 @@ public class MuseUserData : UserData {
 
 	public ArrayList Friends {
 		get {
-			return backingUser.Friends;
+			// A user keyed without a MuseUser, such as the anonymous one, has no friends.
+			return backingUser != null ? backingUser.Friends : new ArrayList();
 		}
 	}
 	

@@ -269,10 +269,11 @@ public class NpcController : ManagedCode
 		{
 			float dot = 1.0f;
 			
-			// The facing test uses only the horizontal part of the desired direction; zero
-			// direction gives a zero vector and dot 0.
-			dot = Mathf.Clamp01(Vector3.Dot(
-				new Vector3(desiredDirection.x, 0.0f, desiredDirection.z).normalized, graphics.forward));
+			// The facing test uses only the horizontal part of the desired direction; with none,
+			// dot stays 1 and the graphics keep their facing.
+			if( desiredDirection.x != 0.0f || desiredDirection.z != 0.0f )
+				dot = Mathf.Clamp01(Vector3.Dot(
+					new Vector3(desiredDirection.x, 0.0f, desiredDirection.z).normalized, graphics.forward));
 			// Turning slows to zero as facing aligns: dot 1 gives no turn, dot 0 gives 190 degrees
 			// per second.
 			graphics.Rotate(Vector3.up,Time.deltaTime *190.0f * Mathf.Clamp01( (1.0f - dot*dot)));

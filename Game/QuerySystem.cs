@@ -57,6 +57,7 @@ public class QuerySystem : SystemBase<QuerySystem>
         RegisterCallback(ServerFuncGetAllItems, new MessageHandler(OnGetAllItems));
         RegisterCallback(ServerFuncGetStoreItems, new MessageHandler(OnGetStoreItems));
         RegisterCallback(ServerFuncGetEnergyTime, new MessageHandler(OnGetEnergyTime));
+        RegisterCallback(ServerFuncGetSysTime, new MessageHandler(OnGetSysTime));
         RegisterCallback(ServerFuncGetAllTexts, new MessageHandler(OnGetAllTexts));
 
         isInitialize = true;
@@ -213,6 +214,16 @@ public class QuerySystem : SystemBase<QuerySystem>
 			// set items in the store here.
 			MuseSingleton<InventorySystem>.Instance.SetStoreItems(data);
 		}
+    }
+
+    private void OnGetSysTime(string action, bool success, JsonData data, string error)
+    {
+        if(!success)
+		{
+			return;
+		}
+
+		long.TryParse(data.ToString(), out ServerSysTime);
     }
 
     private void OnGetEnergyTime(string action, bool success, JsonData data, string error)

@@ -139,8 +139,9 @@ public class SwitchMaster : MuseBehaviour {
                 if (hold != null && hold.Activated) {
                     hold.DecrementTimer(dT);
                     // DecrementTimer may have cleared the flag this frame, which counts as a
-                    // failure. activeCount is not lowered.
+                    // failure and takes the switch out of activeCount.
                     if (!hold.Activated) {
+                        _activeCount--;
                         SwitchSendMessage("SwitchFailed", hold);
                     }
                 }

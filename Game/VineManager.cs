@@ -327,9 +327,10 @@ public class VineManager : ManagedCode
                 MathLib.Add(ref newAngle, angleAdjustment);
                 lastVineAngles[i] = vineAngles[i];
                 vineAngles[i] = newAngle;
-                needsUpdate = false;
             }
         }
+        // Cleared after the loop, so each held segment takes the swing rotation.
+        needsUpdate = false;
 		
         if (swingPeriod > 0)
         {

@@ -190,18 +190,25 @@ public class CreatureTests
 		Assert.InRange(At(zappy).y, 3f, 3.2f);
 	}
 
-	[Fact]
-	public void GrabbingAVineSwingsWithItAndJumpingOffKicksAway()
+	/// A level with a three-segment vine ahead, onto which the first creature runs and jumps (running on).
+	static WRAP_VineManager OntoAVine(params Creavure[] unlocked)
 	{
-		Level(new Vector3(0, 0.5f, 0), Creavure.Zappy);
+		Level(new Vector3(0, 0.5f, 0), unlocked);
 		WRAP_VineManager vine = Vine("Vine", null, new Vector3(0, 7, 3), 3, 2f);
 		Run(0.5f);
-		PlayerCharacterControl zappy = Active;
 		Hold(GameInput.Action.Right);
 		Hold(GameInput.Action.Jump);
 		Run(0.3f);
 		Hold(GameInput.Action.Jump, false);
 		Run(0.4f);
+		return vine;
+	}
+
+	[Fact]
+	public void GrabbingAVineSwingsWithItAndJumpingOffKicksAway()
+	{
+		WRAP_VineManager vine = OntoAVine(Creavure.Zappy);
+		PlayerCharacterControl zappy = Active;
 		Assert.True(zappy.InState(MState.Vine));
 		Assert.Equal(1, vine.AttachedCount);
 		Run(1f);
@@ -221,6 +228,31 @@ public class CreatureTests
 		Assert.True(zappy.InState(MState.Fall));
 		Assert.Equal(0, vine.AttachedCount);
 		Assert.True(zappy.horizontalVelocity > 0);
+	}
+
+	[Fact]
+	public void TwoCreaturesHoldingAVineOnDifferentSegmentsBothSwingWithIt()
+	{
+		WRAP_VineManager vine = OntoAVine(Creavure.Bitey, Creavure.Zappy);
+		PlayerCharacterControl bitey = Active;
+		// Bitey climbs to the top segment; Zappy runs in and catches the one below.
+		Hold(GameInput.Action.Right, false);
+		Hold(GameInput.Action.Up);
+		Run(1f);
+		Hold(GameInput.Action.Up, false);
+		Tap(GameInput.Action.Switch);
+		PlayerCharacterControl zappy = Active;
+		Hold(GameInput.Action.Right);
+		for (int i = 0; i < 100 && !zappy.InState(MState.Vine); i++)
+		{
+			Hold(GameInput.Action.Jump, At(zappy).z > 1.2f);
+			Run(Frame);
+		}
+		Hold(GameInput.Action.Jump, false);
+		Assert.Equal(new[] { 0, 1 }, new[] { bitey.activeVineContext.controlPoint, zappy.activeVineContext.controlPoint });
+		Run(0.6f);
+		Assert.True(vine.vines[1].transform.eulerAngles.x < 350f);
+		Assert.Equal(vine.vines[0].transform.eulerAngles.x, vine.vines[1].transform.eulerAngles.x, 1);
 	}
 
 	[Fact]

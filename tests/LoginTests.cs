@@ -137,6 +137,7 @@ public class LoginTests
 			Backend.StepUntil(() => Drew("[Button] Play Demo"));
 			Assert.Null(SolraLio.User);
 			Assert.Equal(0UL, UserData.LocalUser.RawUser.UserId);
+			Assert.Empty(((MuseUserData) UserData.LocalUser).Friends);
 
 			Play("click Play Demo");
 			Backend.StepUntil(() => Drew("[Label] Welcome, Guest"));

@@ -111,6 +111,8 @@ public partial class NestSystemTests
 		stamina.itemType = "stamina";
 		foreach (string parts in new[] { "burrowParts", "marketParts", "burrowText", "marketText" }) Set(stamina, parts, new UIButtonPart[0]);
 		Set(burrow.shopControl, "countPerWin", 2);
+		Widget<BagLeftBtn>(burrow.transform, "BagLeftBtn", 0.02f, 0.7f, 0.05f, 0.06f);
+		Widget<BagRightBtn>(burrow.transform, "BagRightBtn", 0.93f, 0.7f, 0.05f, 0.06f);
 
 		GameObject panel = Obj(hud.transform, "Tip");
 		panel.layer = hud.gameObject.layer;
@@ -500,6 +502,17 @@ public partial class NestSystemTests
 		Assert.Equal(new[] { 3001, 3002 }, Listed(burrow.shopControl));
 		Click(burrow.bagControl.GetComponentsInChildren<BagTabBtn>().Single(t => t.itemType == "stamina"));
 		Assert.Equal(new[] { 201, 202, 203 }, Listed(burrow.shopControl));
+		// With room for no icon, the bag's one item scrolls: its buttons slide the list one icon on and back.
+		Set(burrow.bagControl, "countPerWin", 0);
+		Click(burrow.bagControl.GetComponentsInChildren<BagTabBtn>().Single(t => t.itemType == "stamina"));
+		UIWidget bagIcons = burrow.bagControl.IconList;
+		Click(burrow.GetComponentsInChildren<BagRightBtn>()[0]);
+		Frames(0.5f);
+		Assert.Equal(-0.1f, bagIcons.Position.x, 3);
+		Assert.False(burrow.bagControl.isSliding);
+		Click(burrow.GetComponentsInChildren<BagLeftBtn>()[0]);
+		Frames(0.5f);
+		Assert.Equal(0, bagIcons.Position.x, 3);
 
 		Click(burrow.marketButton);
 		Assert.True(burrow.ShowShop);

@@ -163,6 +163,9 @@ public class NpcTests
 		SurfaceCrawler crawler = null;
 		NpcController surface = Crawler<SurfaceCrawler>(new Vector3(0, 4.6f, 9), c => { crawler = c; c.crawlOn = core; });
 		NpcController wall = Crawler<WallCrawler>(new Vector3(0, 3, 4), c => { });
+		NpcController idle = Crawler<MuseBehaviour>(new Vector3(0, 0.6f, 6), c => { });
+		idle.graphics = new GameObject("shell").transform;
+		idle.graphics.parent = idle.transform;
 
 		Run(2f);
 		Assert.Equal(MovementMode.Climb, surface.SelectedMove);
@@ -172,6 +175,8 @@ public class NpcTests
 		Assert.True(wall.IsGrounded);
 		Assert.Equal(0.6f, wall.transform.position.y, 1);
 		Assert.Equal(4f, wall.transform.position.z, 3);
+		// A controller given no goal stays put, its shell facing the way it was.
+		Assert.Equal(0f, Vector3.Angle(Vector3.forward, idle.graphics.forward), 1);
 
 		Run(2f);
 		Assert.True(crawler.direction.z < 0);
